@@ -1,23 +1,15 @@
 using UnityEngine;
 
-public class AudioManager : MonoBehaviour {
+public partial class AudioManager : MonoBehaviour {
 	
 
 	public AudioSource[] audioSources;
-	public AudioClip[] openNotes;
 	
 	public int openIndex;
-	public float[] fretMods;
 	public int fretIndex;
 	
 	private int playState;
 		
-	void Start() {
-		
-		audioSources = new AudioSource[6];
-		
-	}
-	
 	void Update() {
 		
 		if(playState == 1)

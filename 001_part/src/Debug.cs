@@ -27,6 +27,11 @@ public class Debug : MonoBehaviour {
 	private List<string> debugQueue;
 	private int debugIndex;
 	
+	//posts a message for the debug bar, which reads it from "DebugMessage":
+	public static void Log(object message) {
+		PlayerPrefs.SetString("DebugMessage", "" + message);
+	}
+	
 	void Start() {
 		
 		//Set the dependencies to find the HD Textures and the larger HD font skin:

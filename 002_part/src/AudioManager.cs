@@ -9,7 +9,7 @@ public class StrumSource{
 }
 
 [System.Serializable]
-public class AudioManager : MonoBehaviour {
+public partial class AudioManager : MonoBehaviour {
 
 	/// <summary>
 	/// Set in Start; a ScheduleStrum call before Start runs would fail on the missing Player.
@@ -49,9 +49,8 @@ public class AudioManager : MonoBehaviour {
 
 		//gets the player
 		playerScript = (Player)GameObject.FindWithTag ("PlayerParent").GetComponent (typeof(Player));
-	}
 
-	public virtual void Update (){
+		audioSources = new AudioSource[6];
 	}
 
 

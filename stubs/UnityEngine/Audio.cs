@@ -1,0 +1,51 @@
+// Stand-in for the game engine: audio clips and sources (nothing is heard; every start is recorded).
+namespace UnityEngine
+{
+    public class AudioClip : Object
+    {
+        public AudioClip(string name, float length)
+        {
+            this.name = name;
+            this.length = length;
+        }
+
+        public float length { get; }
+    }
+
+    public class AudioSource : Behaviour
+    {
+        bool playing;
+        double startTime;
+
+        public AudioClip clip { get; set; }
+        public float pitch { get; set; } = 1f;
+        public float volume { get; set; } = 1f;
+
+        public bool isPlaying
+        {
+            get { return playing && clip != null && AudioSettings.dspTime < startTime + clip.length; }
+        }
+
+        public void Play() { Begin(AudioSettings.dspTime, false); }
+
+        public void PlayScheduled(double time) { Begin(time, true); }
+
+        public void Stop() { playing = false; }
+
+        void Begin(double time, bool scheduled)
+        {
+            playing = true;
+            startTime = time;
+            Host.Sounds.Add(new PlayRecord
+            {
+                source = this,
+                objectName = gameObject != null ? gameObject.name : "",
+                clip = clip != null ? clip.name : "(none)",
+                pitch = pitch,
+                volume = volume,
+                time = time,
+                scheduled = scheduled,
+            });
+        }
+    }
+}
