@@ -1346,6 +1346,7 @@ public class ChordController : MonoBehaviour {
 	///Start of Chord Progression Editor Functions
 	
 	public void DisplayChordProgressionEditor(bool shouldDisplay) {
+		PlayerPrefs.SetInt("chordProgressionWindowOpen", shouldDisplay ? 1 : 0);
 		//Open Editor and update
 		if (shouldDisplay) {
 			playerScript.DisplayDesktop(false);
@@ -1641,6 +1642,7 @@ public class ChordController : MonoBehaviour {
 	public void DisplayChordLibrary(bool shouldDisplay) {
 		//Open Editor and update
 		chordLibraryParent.SetActive(shouldDisplay);
+		PlayerPrefs.SetInt("chordMenuOpen", shouldDisplay ? 1 : 0);
 		if (shouldDisplay) {
 			DisplayChordProgressionEditor(false);
 			StartCoroutine(UpdateChordLibrary());
@@ -1842,6 +1844,7 @@ public class ChordController : MonoBehaviour {
 	
 	public void DisplayChordEditor(bool shouldDisplay) {
 		chordEditorParent.SetActive(shouldDisplay);
+		PlayerPrefs.SetInt("customChordWindowOpen", shouldDisplay ? 1 : 0);
 		
 		//Open Editor and update
 		if (shouldDisplay) {

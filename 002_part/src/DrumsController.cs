@@ -310,6 +310,7 @@ public GameObject loadScrollbar;
     public void DisplayDrumTrackEditor(bool shouldDisplay)
     {
         editorParent.SetActive(shouldDisplay);
+        PlayerPrefs.SetInt("drumEditorOpen", shouldDisplay ? 1 : 0);
 
         if (shouldDisplay)
         {

@@ -493,6 +493,7 @@ public class Player : MonoBehaviour {
 	/// </summary>
 	public void Play () {
 		
+		PlayerPrefs.SetInt("isPlaying", 1);
 		playButton.SetActive(false);
 		stopButton.SetActive(true);
 		
@@ -571,6 +572,7 @@ public class Player : MonoBehaviour {
 		StartCoroutine(chordScript.DisplayCurrentChordProgression(true));
 		chordScript.DisplayCurrentStrumPattern(true);
 		isPlaying = false;
+		PlayerPrefs.SetInt("isPlaying", 0);
 		playingCountInState = 0;
 		currentBeat = 1;
 		currentMeasure = 1;
