@@ -1525,6 +1525,7 @@ public class ChordController : MonoBehaviour {
 		thisTempChords = new Chord[measureChords.Length - playerScript.beatsPerMeasure];
 		for (int i = 0; i < thisTempChords.Length; i ++) thisTempChords[i] = measureChords[i];
 		measureChords = thisTempChords;
+		playerScript.UpdateMeasures(measureChords.Length / playerScript.beatsPerMeasure);
 		StartCoroutine(UpdateChordProgressionEditor());
 		}
 	
@@ -1975,7 +1976,7 @@ public class ChordController : MonoBehaviour {
 	}
 	
 	public void AddChordToLibrary() {		
-		chordEditorChord.index = ChordsList.Count;
+		if (playerScript.isProVersion || numberOfCustomChords < 1) chordEditorChord.index = ChordsList.Count;
 		if (!playerScript.isProVersion) {
 			// Free users may add only one custom chord; the background unlock below runs whether
 			// or not it was added.
