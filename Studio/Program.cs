@@ -127,7 +127,7 @@ public static class Commands {
 		}
 		else if (gameObject.GetComponent<InputField>() is InputField input) { input.text = text; ui = input; }
 		else throw new ArgumentException(path + " is no slider, toggle or input field");
-		if (Scenes.ChangeHandlers.TryGetValue(ui, out Action handler)) handler();
+		if (Scenes.ClickHandlers.TryGetValue(ui, out Action handler)) handler();
 	}
 
 	static Component Find(string target) {

@@ -10,8 +10,8 @@ namespace Studio {
 
 public static class Scenes {
 
-	// what the inspector's "On Value Changed" of a slider, toggle or input field calls
-	public static readonly Dictionary<Component, Action> ChangeHandlers = new Dictionary<Component, Action>();
+	// what a user's change of a slider, toggle or input field calls besides its "On Value Changed"
+	public static readonly Dictionary<Component, Action> ClickHandlers = new Dictionary<Component, Action>();
 	// toggles of one group: turning one on turns the others off
 	public static readonly Dictionary<Toggle, Toggle[]> ToggleGroups = new Dictionary<Toggle, Toggle[]>();
 	static readonly List<GameObject> prefabs = new List<GameObject>();
@@ -19,7 +19,7 @@ public static class Scenes {
 	public const int Frets = 13;
 
 	public static void Build(int index) {
-		ChangeHandlers.Clear();
+		ClickHandlers.Clear();
 		ToggleGroups.Clear();
 		prefabs.Clear();
 		if (index == 0) BuildTitle(); else BuildStudio();
@@ -410,7 +410,7 @@ public static class Scenes {
 		GameObject above = Obj("Render UI Above", null);
 		above.AddComponent<RenderUIAbove>().foregroundCam = Obj("Foreground Camera", above).AddComponent<Camera>();
 
-		// the inspector's "On Value Changed" wiring
+		// the inspector's wiring: "On Value Changed" (called by every change) and click events (called by the user's change only)
 		OnChange(player.bpmSlider, player.SetBPMUsingSlider);
 		OnChange(player.beatsPerMeasureSlider, player.SetBeatsPerMeasure);
 		OnChange(player.measuresSlider, player.SetMeasuresUsingSlider);
@@ -421,21 +421,21 @@ public static class Scenes {
 		OnChange(player.drumVolumeSlider, player.UpdateDrumVolume);
 		OnChange(player.bpmSliderPrecisionSlider, player.UpdateBPMSliderPrecision);
 		Group(player.sampleRate24Toggle, player.sampleRate44Toggle);
-		OnChange(player.sampleRate24Toggle, () => player.SetOutputSampleRate(0));
-		OnChange(player.sampleRate44Toggle, () => player.SetOutputSampleRate(1));
+		OnChange(player.sampleRate24Toggle, () => { if (player.sampleRate24Toggle.GetComponent<Toggle>().isOn) player.SetOutputSampleRate(0); });
+		OnChange(player.sampleRate44Toggle, () => { if (player.sampleRate44Toggle.GetComponent<Toggle>().isOn) player.SetOutputSampleRate(1); });
 		Group(player.metronomeSoundSet1Toggle, player.metronomeSoundSet2Toggle);
 		OnChange(player.metronomeSoundSet1Toggle, player.UpdateMetronomeSoundSet);
 		OnChange(player.metronomeSoundSet2Toggle, player.UpdateMetronomeSoundSet);
 		OnChange(tips.tipToggleParent, tips.UpdateTipToggle);
-		OnChange(chords.filterTypesToggles[0], chords.ToggleOpenChords);
-		OnChange(chords.filterTypesToggles[1], chords.ToggleBarreChords);
-		OnChange(chords.filterTypesToggles[2], chords.TogglePowerChords);
-		OnChange(chords.filterTypesToggles[3], chords.ToggleOtherChords);
 		foreach (GameObject keyToggle in chords.filterKeysToggles) OnChange(keyToggle, chords.ToggleKey);
-		OnChange(chords.filterStrictToggle, chords.ToggleStrictKeyFilter);
-		OnChange(custom.opacitySlider, custom.SliderMoved);
-		OnChange(sql.shareNameInput, sql.CheckForSharedProgressionName);
-		OnChange(sql.shareNotesInput, sql.UpdateSharedNotes);
+		OnClick(chords.filterTypesToggles[0], chords.ToggleOpenChords);
+		OnClick(chords.filterTypesToggles[1], chords.ToggleBarreChords);
+		OnClick(chords.filterTypesToggles[2], chords.TogglePowerChords);
+		OnClick(chords.filterTypesToggles[3], chords.ToggleOtherChords);
+		OnClick(chords.filterStrictToggle, chords.ToggleStrictKeyFilter);
+		OnClick(custom.opacitySlider, custom.SliderMoved);
+		OnClick(sql.shareNameInput, sql.CheckForSharedProgressionName);
+		OnClick(sql.shareNotesInput, sql.UpdateSharedNotes);
 	}
 
 	// ---- building blocks
@@ -524,8 +524,11 @@ public static class Scenes {
 	}
 
 	static void OnChange(GameObject gameObject, Action handler) {
-		Component ui = (Component)gameObject.GetComponent<Slider>() ?? (Component)gameObject.GetComponent<Toggle>() ?? gameObject.GetComponent<InputField>();
-		ChangeHandlers[ui] = handler;
+		if (gameObject.GetComponent<Slider>() is Slider slider) slider.onValueChanged = handler; else gameObject.GetComponent<Toggle>().onValueChanged = handler;
+	}
+
+	static void OnClick(GameObject gameObject, Action handler) {
+		ClickHandlers[(Component)gameObject.GetComponent<Slider>() ?? (Component)gameObject.GetComponent<Toggle>() ?? gameObject.GetComponent<InputField>()] = handler;
 	}
 
 	static void Group(GameObject first, GameObject second) {

@@ -31,14 +31,23 @@ namespace UnityEngine.UI
         public bool interactable { get; set; } = true;
     }
 
+    // like the engine, a change of value, from code or from the user, calls the "On Value Changed" the host wired
     public class Toggle : Behaviour
     {
-        public bool isOn { get; set; }
+        bool on;
+        public System.Action onValueChanged;
+
+        public bool isOn
+        {
+            get { return on; }
+            set { if (on == value) return; on = value; onValueChanged?.Invoke(); }
+        }
     }
 
     public class Slider : Behaviour
     {
         float min = 0f, max = 1f, current = 0f;
+        public System.Action onValueChanged;
 
         public float minValue
         {
@@ -55,7 +64,13 @@ namespace UnityEngine.UI
         public float value
         {
             get { return current; }
-            set { current = value < min ? min : value > max ? max : value; }
+            set
+            {
+                float clamped = value < min ? min : value > max ? max : value;
+                if (clamped == current) return;
+                current = clamped;
+                onValueChanged?.Invoke();
+            }
         }
     }
 
