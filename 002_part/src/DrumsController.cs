@@ -260,7 +260,7 @@ public GameObject loadScrollbar;
         nextCueTime = playStartTime + (currentLoop * (eighthInterval * 16)) + eighthInterval * (eighthBeat + 1);
         nextEighthTime = playStartTimedsp + (currentLoop * (eighthInterval * 16)) + eighthInterval * (eighthBeat + 1);
         PlayDrums(eighthBeat, playStartTimedsp);
-        eighthBeat = 1;
+        eighthBeat = 0;
     }
 
     public void StopDrumLoop()
