@@ -46,7 +46,7 @@ public static class Commands {
 		string rest = words.Length > 1 ? words[1].Trim() : "";
 		try {
 			switch (words[0]) {
-				case "tap": Host.Tap(); break;
+				case "tap": Host.Tap(); output.Append(Run(1, null)); break;
 				case "key": Host.KeyDown(rest); break;
 				case "type": Host.Type(rest); break;
 				case "click": Host.Click(rest); break;

@@ -179,7 +179,7 @@ namespace UnityEngine
         public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType, bool autocorrection,
                                                bool multiline, bool secure, bool alert, string textPlaceholder)
         {
-            open = new TouchScreenKeyboard { text = text, done = false, active = true };
+            open = new TouchScreenKeyboard { text = text ?? "", done = false, active = true };
             return open;
         }
     }
