@@ -136,18 +136,18 @@ public static class Scenes {
 		chords.nextChordPositionFinalReference.transform.position = new Vector3(400, 0, 0);
 		chords.nextChordPositionOneReference = Obj("Next Chord One Beat Position", playing);
 		chords.nextChordPositionOneReference.transform.position = new Vector3(528, 0, 0);
-		chords.playingStrumButtons = Row("Playing Strum", player.strumPatternParent, 16, () => new[] { typeof(Image) });
+		chords.playingStrumButtons = Row("Playing Strum", player.strumPatternParent, 16, typeof(Image));
 
 		chords.currentChordProgressionParent = Obj("Current Progression", desktop);
 		chords.currentChordProgressionContent = Obj("Content", chords.currentChordProgressionParent);
 		chords.currentChordProgressionPrefab = Prefab(Img("Progression Chord", null, null));
 		Txt("Name", chords.currentChordProgressionPrefab, "");
 		chords.currentStrumPatternParent = Obj("Current Strum Pattern", desktop);
-		chords.currentStrumButtons = Row("Strum", chords.currentStrumPatternParent, 16, () => new[] { typeof(Image) });
+		chords.currentStrumButtons = Row("Strum", chords.currentStrumPatternParent, 16, typeof(Image));
 
 		GameObject strumEditor = chords.strumEditorParent = Window("Strum Pattern Editor", ui, "Strum Pattern Editor");
 		chords.strumEditorName = Txt("Pattern Name", strumEditor, "");
-		chords.strumEditorButtons = Row("Strum Slot", strumEditor, 16, () => new[] { typeof(Image), typeof(Button) });
+		chords.strumEditorButtons = Row("Strum Slot", strumEditor, 16, typeof(Image), typeof(Button));
 		chords.strumEditorMenuOff = Btn("Strum Editor Menu Button", strumEditor, "Menu");
 		chords.strumEditorMenuOn = Btn("Strum Editor Menu Button (open)", strumEditor, "Menu");
 		chords.strumEditorMenuParent = Window("Strum Editor Menu", strumEditor, "Save As  Load");
@@ -268,7 +268,7 @@ public static class Scenes {
 		drums.drumsIconOn = Img("Drums On", desktop, new Sprite("Drums On"));
 		GameObject drumEditor = drums.editorParent = Window("Drum Track Editor", ui, "Drum Track Editor");
 		drums.editorTrackName = Txt("Track Name", drumEditor, "");
-		drums.editorBeats = Row("Step", drumEditor, 16, () => new[] { typeof(Button) });
+		drums.editorBeats = Row("Step", drumEditor, 16, typeof(Button));
 		foreach (GameObject step in drums.editorBeats) Txt("Sound", step, "");
 		drums.playButton = Btn("Play Loop", drumEditor, "Play");
 		drums.stopButton = Btn("Stop Loop", drumEditor, "Stop");
@@ -277,7 +277,7 @@ public static class Scenes {
 		drums.editorMenuOn = Btn("Drum Menu Button (open)", drumEditor, "Menu");
 		drums.editorMenuParent = Window("Drum Editor Menu", drumEditor, "Save As  Load  Clear  Reset");
 		drums.libraryParent = Window("Drum Sounds", ui, "Choose a drum sound");
-		drums.libraryChoosingObjects = Row("Step Marker", drums.libraryParent, 16, () => new[] { typeof(Text) });
+		drums.libraryChoosingObjects = Row("Step Marker", drums.libraryParent, 16, typeof(Text));
 		for (int i = 0; i < drums.libraryChoosingObjects.Length; i++) drums.libraryChoosingObjects[i].GetComponent<Text>().text = "" + (i + 1);
 		drums.loadParent = Window("Load Drum Track", ui, "Load Drum Track");
 		drums.loadContentParent = Obj("Content", drums.loadParent);
@@ -501,11 +501,11 @@ public static class Scenes {
 		return gameObject;
 	}
 
-	static GameObject[] Row(string name, GameObject parent, int count, Func<Type[]> components) {
+	static GameObject[] Row(string name, GameObject parent, int count, params Type[] components) {
 		GameObject[] row = new GameObject[count];
 		for (int i = 0; i < count; i++) {
 			row[i] = Obj(name + " " + (i + 1), parent);
-			foreach (Type type in components()) row[i].AddComponent(type);
+			foreach (Type type in components) row[i].AddComponent(type);
 		}
 		return row;
 	}
