@@ -26,18 +26,6 @@ namespace UnityEngine
             return Engine.CopyHierarchy(original);
         }
 
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            if (original is GameObject go) return (T)(Object)Engine.CopyHierarchy(go);
-            if (original is Component c)
-            {
-                var map = new Dictionary<Object, Object>();
-                Engine.CopyHierarchy(c.gameObject, map);
-                return (T)map[c];
-            }
-            throw new ArgumentException("Instantiate: only GameObjects and Components can be copied");
-        }
-
         public static void Destroy(Object obj)
         {
             if (obj is GameObject go) Engine.DestroyObject(go);
@@ -217,10 +205,6 @@ namespace UnityEngine
 
         public Vector3 localScale { get { return scale; } set { scale = value; } }
         public Vector3 position { get { return pos; } set { pos = value; } }
-
-        public int childCount { get { return children.Count; } }
-
-        public Transform GetChild(int index) { return children[index]; }
     }
 
     public class RectTransform : Transform

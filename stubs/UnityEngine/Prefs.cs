@@ -78,7 +78,6 @@ namespace UnityEngine
         }
         public static void SetString(string key, string value) { store[key] = value ?? ""; }
 
-        public static bool HasKey(string key) { return store.ContainsKey(key); }
         public static void DeleteKey(string key) { store.Remove(key); }
         public static void DeleteAll() { store.Clear(); }
     }

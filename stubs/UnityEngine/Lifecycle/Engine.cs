@@ -185,10 +185,10 @@ namespace UnityEngine
 
         // ---- Instantiate ----
 
-        internal static GameObject CopyHierarchy(GameObject original, Dictionary<Object, Object> map = null)
+        internal static GameObject CopyHierarchy(GameObject original)
         {
             if (original == null) throw new ArgumentNullException(nameof(original));
-            map = map ?? new Dictionary<Object, Object>();
+            var map = new Dictionary<Object, Object>();
             var copies = new List<Component>();
             GameObject root = CopyObject(original, map, copies, original.name + " (Clone)");
 
