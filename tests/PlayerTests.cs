@@ -1,3 +1,4 @@
+using System;
 using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -218,8 +219,20 @@ public class PlayerTests : StudioTest {
 
 		heard = Do("wait 0.5");
 		Assert.True(Get<Player>().isPlaying);
+		Assert.Equal("\"1\"", Shown(Do("show"), "Playing Info/Measure"));
 		Assert.Contains("plays Open", heard);
 		Assert.Equal(4.0, Clicks(heard).First(c => c.clip == "Metronome High").time - start, 1);
+	}
+
+	[Fact]
+	public void PlaybackAccentsTheClickBeforeEachDownbeatInThreeFour() {
+		Do("Player.ToggleMetronome");
+		Do("value Player.beatsPerMeasureSlider 3");
+		string heard = Do("Player.Play");
+		double start = Clicks(heard)[0].time;
+		heard += WaitUntilPlayedFor(3.2f);
+		double[] accents = Clicks(heard).Where(c => c.clip == "Metronome High").Select(c => Math.Round(c.time - start, 1)).ToArray();
+		Assert.Equal(new[] { 0.0, 1.5, 3.0 }, accents);
 	}
 
 	[Theory]
@@ -229,7 +242,8 @@ public class PlayerTests : StudioTest {
 		Do("value Player.loopToggle " + loop.ToString().ToLower());
 		Do("value Player.measuresSlider 1");
 		Do("Player.Play");
-		WaitUntilPlayedFor(2.3f);
+		WaitUntilPlayedFor(1.9f);
+		Assert.Equal(loop, WaitUntilPlayedFor(2.3f).Contains("plays"));
 		string show = Do("show");
 		Assert.Equal(loop, Get<Player>().isPlaying);
 		Assert.Equal(playLabel, Shown(show, "Desktop/Controls/Play/Label"));
@@ -265,9 +279,11 @@ public class PlayerTests : StudioTest {
 		Do("value Player.chordVolumeSlider 0.5");
 		Do("value Player.metronomeVolumeSlider 0.25");
 		Do("value Player.drumVolumeSlider 0.75");
+		Do("Player.Play");
 		Do("quit");
 
 		Open();
+		Assert.Equal(0, PlayerPrefs.GetInt("isPlaying"));
 		string show = Do("show");
 		Assert.Equal("slider 90 of 30-180", Shown(show, "Desktop/Control Options/BPM Slider"));
 		Assert.Equal("(off)", Shown(show, "Desktop/Control Options/Loop"));

@@ -204,6 +204,7 @@ public class Player : MonoBehaviour {
 		
 		
 		PlayerPrefs.SetInt("micActive", 0);
+		PlayerPrefs.SetInt("isPlaying", 0);
 		
 		StartCoroutine(CustomWait(0.05f));
 		
@@ -408,8 +409,8 @@ public class Player : MonoBehaviour {
 
 			
 			// Events are scheduled one eighth ahead. The eighth counter runs from 1 to
-			// beatsPerMeasure * 2.
-			if (AudioSettings.dspTime > nextEighthBeatdspTime) {
+			// beatsPerMeasure * 2. Nothing is scheduled once the block above has stopped the run.
+			if (isPlaying && AudioSettings.dspTime > nextEighthBeatdspTime) {
 
 				chordScript.AdvancePlayingStrumPattern();
 				
@@ -475,8 +476,8 @@ public class Player : MonoBehaviour {
 			GetComponent<AudioSource>().PlayScheduled(nextBeatdspTime);
 			
 		} else {
-			// During playback the accent is tied to eighth 8 whatever beatsPerMeasure is.
-			if (currentEighthBeat == 8) {
+			// During playback the accent goes on the click before each downbeat.
+			if (currentEighthBeat == beatsPerMeasure * 2) {
 				GetComponent<AudioSource>().clip = metronome1;
 			} else {
 				GetComponent<AudioSource>().clip = metronome2;
@@ -496,8 +497,6 @@ public class Player : MonoBehaviour {
 		PlayerPrefs.SetInt("isPlaying", 1);
 		playButton.SetActive(false);
 		stopButton.SetActive(true);
-		
-		DisplayPlayingInfo(true);
 		
 		DisplayMenuButton(false);
 		DisplayControlOptions(false);
@@ -552,7 +551,7 @@ public class Player : MonoBehaviour {
 			drumScript.SetBeatVariables(beatsPerMeasure, nextEighthBeatdspTime);	
 		}
 		
-		
+		DisplayPlayingInfo(true);
 	}
 
 	/// <summary>
