@@ -59,7 +59,7 @@ public class ChordControllerTests : StudioTest {
 	[Fact]
 	public void FreeUserSavesTwoProgressionsThenLoadsAndDeletesFromTheFileList() {
 		Do("ChordController.DisplayChordProgressionEditor true");
-		foreach (string name in new[] { "One", "Two" }) {
+		foreach (string name in new[] { "One", "Two and a very long song name" }) {
 			Do("ChordController.SaveProgressionAs");
 			Do("type " + name);
 		}
@@ -78,8 +78,28 @@ public class ChordControllerTests : StudioTest {
 
 		Do("ChordController.DisplayLoadProgressionWindow true");
 		Do("ProgressionFilePrefabController[9].DeleteProgressionFile");
-		Assert.Equal(new[] { "Sus Chord Shimmer", "Two" }, Labels(chords.progressionFilePrefabs).Skip(8));
+		Assert.Equal(new[] { "Sus Chord Shimmer", "Two and a very " }, Labels(chords.progressionFilePrefabs).Skip(8));
 		Assert.Equal(10, PlayerPrefs.GetInt("chordFileListLength", 0));
+	}
+
+	[Fact]
+	public void ProgressionsLoadWithTheirOwnMeterWhetherBonusOrSavedIn34() {
+		ChordController chords = Chords;
+		Player player = Get<Player>();
+		void load(string name) {
+			Do("ChordController.DisplayLoadProgressionWindow true");
+			Do("ProgressionFilePrefabController[" + Array.IndexOf(Labels(chords.progressionFilePrefabs), name) + "].ChooseProgressionFile");
+			Do("wait 0.2");
+			Assert.Equal((3, 8, 24), (player.beatsPerMeasure, player.measures, chords.measureChords.Length));
+		}
+		Do("ChordController.DisplayChordProgressionEditor true");
+		load("Country Waltz in G");
+		Do("ChordController.SaveProgressionAs");
+		Do("type Waltz A");
+		Do("ChordController.DisplayLoadProgressionWindow true");
+		Do("ProgressionFilePrefabController[0].ChooseProgressionFile");
+		Assert.Equal(4, player.beatsPerMeasure);
+		load("Waltz A");
 	}
 
 	[Fact]
@@ -91,6 +111,7 @@ public class ChordControllerTests : StudioTest {
 		Do("value ChordController.filterTypesToggles[1] false");
 		Assert.DoesNotContain("F", Library());
 		Do("value ChordController.filterKeysToggles[1] true");
+		Assert.Single(Library(), "A5");
 		Do("value ChordController.filterKeysToggles[0] false");
 		Assert.Contains("D", Library());
 		Assert.DoesNotContain("Dm", Library());
@@ -138,6 +159,8 @@ public class ChordControllerTests : StudioTest {
 
 		Do("ChordController.AddChordToLibrary");
 		Assert.False(UpgradeShown);
+		Do("ChordEditorButtonController[27].ChoosePosition");
+		Assert.Equal(new[] { 0, 99, 0, 0, 2, 3 }, chords.ChordsList.Last().fretIndexes);
 		Do("ChordController.AddChordToLibrary");
 		Assert.True(UpgradeShown);
 		Do("Player.DisplayUpgradeToPro false");

@@ -332,9 +332,7 @@ public class ChordController : MonoBehaviour {
 		
 			//To save Chord Progression
 			if (savingChordProgression) {
-				// Substring returns a new string that is discarded here, so this line does not
-				// shorten the keyboard text.
-				if (myKeyboard.text.Length > 16) myKeyboard.text.Substring(0, 15);
+				if (myKeyboard.text.Length > 16) myKeyboard.text = myKeyboard.text.Substring(0, 15);
 				enteredFilename = myKeyboard.text;
 				
 				// In the Windows editor there is no touch keyboard, so the save completes on the
@@ -360,7 +358,7 @@ public class ChordController : MonoBehaviour {
 			
 			//To save Strum Pattern
 			if (savingStrumPattern) {
-				if (myKeyboard.text.Length > 16) myKeyboard.text.Substring(0, 15);
+				if (myKeyboard.text.Length > 16) myKeyboard.text = myKeyboard.text.Substring(0, 15);
 				enteredStrumFilename = myKeyboard.text;
 				
 				if (myKeyboard.done ||  Application.platform == RuntimePlatform.WindowsEditor) {
@@ -381,7 +379,7 @@ public class ChordController : MonoBehaviour {
 			
 			//When editing chord name in Chord Editor
 			if (editingChordName) {
-				if (myKeyboard.text.Length > 8) myKeyboard.text.Substring(0, 7);
+				if (myKeyboard.text.Length > 8) myKeyboard.text = myKeyboard.text.Substring(0, 7);
 				enteredChordName = myKeyboard.text;
 				
 				//Windows stuff
@@ -419,7 +417,7 @@ public class ChordController : MonoBehaviour {
 			
 			//When editing progression notes
 			if (editingChordProgressionNotes) {
-			if (myKeyboard.text.Length > 60) myKeyboard.text.Substring(0, 59);
+			if (myKeyboard.text.Length > 60) myKeyboard.text = myKeyboard.text.Substring(0, 59);
 			currentNotes = myKeyboard.text;
 			
 			//windows
@@ -895,7 +893,7 @@ public class ChordController : MonoBehaviour {
 				//Special behavior for custom filter and for power chords that only show in custom filter if selected key matches
 				for (int i = 0; i < ChordsList.Count; i++){
 					if (ChordsList[i].type == 2 || ChordsList[i].type == 3 || ChordsList[i].isCustom == true) {
-						for (int i2 = 0; i2 < ChordsList[i].keys.Length; i2++) { for (int i3 = 0; i3 < keys.Count; i3++) { if (ChordsList[i].keys[i2] == keys[i3]) menuChordsList.Add(ChordsList[i]); } }
+						for (int i2 = 0; i2 < ChordsList[i].keys.Length; i2++) { for (int i3 = 0; i3 < keys.Count; i3++) { if (ChordsList[i].keys[i2] == keys[i3] && !menuChordsList.Contains(ChordsList[i])) menuChordsList.Add(ChordsList[i]); } }
 					}
 				}
 				
@@ -1977,11 +1975,22 @@ public class ChordController : MonoBehaviour {
 	
 	public void AddChordToLibrary() {		
 		if (playerScript.isProVersion || numberOfCustomChords < 1) chordEditorChord.index = ChordsList.Count;
+		// The library takes a copy, so edits still made in the open editor leave the added chord as it was.
+		Chord thisLibraryChord = new Chord();
+		thisLibraryChord.name = chordEditorChord.name;
+		thisLibraryChord.index = chordEditorChord.index;
+		thisLibraryChord.type = chordEditorChord.type;
+		thisLibraryChord.keys = chordEditorChord.keys;
+		thisLibraryChord.fretIndexes = new int[6];
+		for (int i = 0; i < 6; i ++) thisLibraryChord.fretIndexes[i] = chordEditorChord.fretIndexes[i];
+		thisLibraryChord.graphic = chordEditorChord.graphic;
+		thisLibraryChord.isCustom = chordEditorChord.isCustom;
+		thisLibraryChord.showName = chordEditorChord.showName;
 		if (!playerScript.isProVersion) {
 			// Free users may add only one custom chord; the background unlock below runs whether
 			// or not it was added.
-			if (numberOfCustomChords < 1) { ChordsList.Add(chordEditorChord); numberOfCustomChords ++; DisplayChordEditorMenu(false); } else { playerScript.DisplayUpgradeToPro(true); }
-			} else { ChordsList.Add(chordEditorChord); numberOfCustomChords ++; DisplayChordEditorMenu(false); }		
+			if (numberOfCustomChords < 1) { ChordsList.Add(thisLibraryChord); numberOfCustomChords ++; DisplayChordEditorMenu(false); } else { playerScript.DisplayUpgradeToPro(true); }
+			} else { ChordsList.Add(thisLibraryChord); numberOfCustomChords ++; DisplayChordEditorMenu(false); }		
 		customizationsScript.UnlockBackgroundImage(4);
 		}
 	
@@ -2112,9 +2121,7 @@ public class ChordController : MonoBehaviour {
 		//Make sure we are using a valid total beats per measure
 		if (chordFileList[thisIndex].beatsPerMeasure < 2) chordFileList[thisIndex].beatsPerMeasure = 4;
 		
-		// Measures use the player's current beats per measure, not the value in the file just
-		// fixed above.
-		int thisTotalMeasures = chordFileList[thisIndex].chords.Length / playerScript.beatsPerMeasure;
+		int thisTotalMeasures = chordFileList[thisIndex].chords.Length / chordFileList[thisIndex].beatsPerMeasure;
 		playerScript.SetBeatsPerMeasureAndMeasures(chordFileList[thisIndex].beatsPerMeasure, thisTotalMeasures);
 		}
 	
@@ -2207,6 +2214,7 @@ public class ChordController : MonoBehaviour {
 		thisChordFile = new ChordFile();
 		thisChordFile.name = string.Empty + enteredFilename;
 		thisChordFile.notes = currentNotes;
+		thisChordFile.beatsPerMeasure = playerScript.beatsPerMeasure;
 		thisChordFile.chords = new int[measureChords.Length];
 		for (int i = 0; i < measureChords.Length; i ++) thisChordFile.chords[i] = measureChords[i].index;
 		
