@@ -126,6 +126,20 @@ public class HelpAndExtrasTests : StudioTest {
 	}
 
 	[Fact]
+	public void TipsTurnedOffInThePreferencesShowNoFurtherHelpTip() {
+		Do("wait 5");
+		Do("tap");
+		Do("wait 9");
+		Assert.Equal("Welcome", TipTitle());
+		Do("Player.DisplayPreferences true");
+		Do("value TipsController.tipToggleParent false");
+		Do("Player.DisplayPreferences false");
+		Do("tap");
+		Do("wait 9");
+		Assert.Null(TipTitle());
+	}
+
+	[Fact]
 	public void OpeningAWindowHidesTheTipAndShowsItsStateAfterTheIntermission() {
 		Do("wait 5");
 		Do("tap");

@@ -35,6 +35,8 @@ public class StudioExtrasTests : StudioTest {
 		Do("DrumsController.ClearDrumTrack");
 		Assert.Equal(16, Count(Do("show"), "Sound: \"Rest\""));
 		Do("DrumsController.ResetDrumTrackToDefault");
+		Do("DrumsController.ClearDrumTrack");
+		Do("DrumsController.ResetDrumTrackToDefault");
 		string screen = Do("show");
 		Assert.Contains("Track Name: \"Simple Backbeat\"", screen);
 		Assert.Equal(8, Count(screen, "Sound: \"Hi-Hat\""));
@@ -247,11 +249,13 @@ public class StudioExtrasTests : StudioTest {
 	}
 
 	[Fact]
-	public void RunTimeAndStartCountAddUpOverRuns() {
+	public void RunTimeAndStartCountAddUpOverRunsAndPauses() {
+		Do("wait 5");
+		Do("pause");
 		Do("wait 2");
 		Do("quit");
 		float firstRun = PlayerPrefs.GetFloat("appRuntimeTotal");
-		Assert.InRange(firstRun, 2.4f, 2.7f);
+		Assert.InRange(firstRun, 7.4f, 7.7f);
 		Assert.Equal(1, PlayerPrefs.GetInt("appTimesStarted"));
 
 		Open();

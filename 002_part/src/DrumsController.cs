@@ -90,7 +90,7 @@ public GameObject loadScrollbar;
         {
             if (drumFileList[i].name.Contains("Autosave"))
             {
-                currentSequence = drumFileList[i].sequence;
+                currentSequence = (int[])drumFileList[i].sequence.Clone();
                 loadedText = drumFileList[i].name;
                 foundAutosave = true;
             }
@@ -98,7 +98,7 @@ public GameObject loadScrollbar;
 
         if (!foundAutosave)
         {
-            currentSequence = drumFileList[7].sequence;
+            currentSequence = (int[])drumFileList[7].sequence.Clone();
             loadedText = drumFileList[7].name;
         }
 
@@ -439,7 +439,7 @@ public GameObject loadScrollbar;
 
     public void ResetDrumTrackToDefault()
     {
-        currentSequence = bonusSequences[6].sequence;
+        currentSequence = (int[])bonusSequences[6].sequence.Clone();
         loadedText = bonusSequences[6].name;
         enteredFilename = "Autosave";
         StartCoroutine(SaveDrumSequences());
@@ -524,7 +524,7 @@ public GameObject loadScrollbar;
 
     public void ChooseDrumFile(int thisIndex)
     {
-        currentSequence = drumFileList[thisIndex].sequence;
+        currentSequence = (int[])drumFileList[thisIndex].sequence.Clone();
         loadedText = drumFileList[thisIndex].name;
         DisplayLoadWindow(false);
         DisplayDrumTrackEditor(true);

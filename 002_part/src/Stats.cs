@@ -9,6 +9,7 @@ public class Stats : MonoBehaviour {
 	public float sceneTimeTotal;
 	public float appRuntimeTotal;
 	public int appTimesStarted;
+	float sceneTimeSaved;
 
 	// Use this for initialization
 	public virtual void Start () {
@@ -26,13 +27,14 @@ public class Stats : MonoBehaviour {
 		}
 	}
 	public virtual void UpdateTime (){
-		sceneTimeTotal = Time.timeSinceLevelLoad;
+		sceneTimeTotal = Time.timeSinceLevelLoad - sceneTimeSaved;
 	}
 	public virtual void UpdateTotalTime (){
 		UpdateTime();
-		// Adds the time since the scene loaded to the running total, then zeroes sceneTimeTotal so
-		// the next save adds only new time.
+		// Adds the time since the last save to the running total, then marks this save so the next
+		// one adds only new time.
 		appRuntimeTotal += sceneTimeTotal;
+		sceneTimeSaved += sceneTimeTotal;
 		sceneTimeTotal = 0;
 	}
 	public virtual void OnApplicationPause (){

@@ -179,10 +179,12 @@ public class TipsController : MonoBehaviour {
 		Toggle tog = (Toggle) tipToggleParent.GetComponent(typeof(Toggle));
 		if (tog.isOn)
 		{ PlayerPrefs.SetInt("showTips", 1);
+			PlayerPrefs.SetInt("tipToggle", 1);
 			showTips = true;
 		}
 		else
 		{ PlayerPrefs.SetInt("showTips", 0);
+			PlayerPrefs.SetInt("tipToggle", 0);
 			showTips = false;
 		}
 	}
