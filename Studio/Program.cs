@@ -19,7 +19,7 @@ public static class Program {
 		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		Commands.Start(Path.Combine(Directory.GetCurrentDirectory(), "PlayerPrefs.json"), 0);
 		Console.Write(Commands.Run(60 * 10, () => Host.CurrentScene == 1) + Commands.Run(30, null));
-		Console.WriteLine("Chord Progression Studio is ready. Commands: Type.Method [arg], value Type.field V, tap, key NAME, type TEXT, click LABEL, wait SECONDS, show, pause, quit");
+		Console.WriteLine("Chord Progression Studio is ready. Commands: Type.Method [args], value Type.field V, tap, key NAME, type TEXT, click LABEL, wait SECONDS, show, pause, quit");
 		string line;
 		while (!Host.HasQuit && (line = Console.ReadLine()) != null) {
 			if (line.Trim().Length == 0) continue;
@@ -61,7 +61,7 @@ public static class Commands {
 			if (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
 			output.Append("error: " + e.GetType().Name + ": " + e.Message + "\n");
 		}
-		return output + Run(120, () => !Host.CoroutinesWaiting);
+		return output + Run(120, () => !Host.CoroutinesWaiting && !Host.SceneStarting);
 	}
 
 	// plays frames until done says so (at least one frame) or the count runs out, then tells what happened
@@ -87,16 +87,20 @@ public static class Commands {
 		return output.ToString();
 	}
 
-	// "Type.Method arg" or "Type[N].Method arg": what a button's click calls
+	// "Type.Method arg arg..." or "Type[N].Method arg": what a button's click calls; a method with one
+	// parameter gets the whole rest of the line
 	static void Call(string target, string argument) {
 		int dot = target.LastIndexOf('.');
 		if (dot < 0) throw new ArgumentException("unknown command " + target);
 		Component component = Find(target.Substring(0, dot));
 		string name = target.Substring(dot + 1);
-		MethodInfo method = component.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
-			.FirstOrDefault(m => m.Name == name && m.GetParameters().Length == (argument == "" ? 0 : 1));
+		string[] arguments = argument.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+		MethodInfo[] methods = component.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance).Where(m => m.Name == name).ToArray();
+		MethodInfo method = methods.FirstOrDefault(m => m.GetParameters().Length == arguments.Length)
+			?? methods.FirstOrDefault(m => m.GetParameters().Length == 1 && argument != "");
 		if (method == null) throw new ArgumentException("no public method " + name + " on " + component.GetType().Name);
-		object[] parameters = argument == "" ? new object[0] : new[] { Parse(argument, method.GetParameters()[0].ParameterType) };
+		if (method.GetParameters().Length == 1) arguments = new[] { argument };
+		object[] parameters = method.GetParameters().Select((parameter, i) => Parse(arguments[i], parameter.ParameterType)).ToArray();
 		object result = method.Invoke(component, parameters);
 		if (result is IEnumerator routine) ((MonoBehaviour)component).StartCoroutine(routine);
 	}

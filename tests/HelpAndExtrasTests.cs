@@ -16,9 +16,7 @@ public class HelpAndExtrasTests : StudioTest {
 	[InlineData(false, "Open G", 5, "1.335")]
 	[InlineData(true, "Open E", 0, "1")]
 	public void PlayNoteSoundsOneStringAtOneFretTwoFramesLater(bool scheduled, string clip, int fret, string pitch) {
-		AudioManager audio = Get<AudioManager>();
-		if (scheduled) audio.PlayNoteScheduled(5, fret, 0); else audio.PlayNote(2, fret);
-		Assert.DoesNotContain("sound:", Do("wait 0.02"));
+		Assert.DoesNotContain("sound:", Do(scheduled ? "AudioManager.PlayNoteScheduled 5 " + fret + " 0" : "AudioManager.PlayNote 2 " + fret));
 		Assert.Contains("sound: Audio Manager plays " + clip + " pitch " + pitch + " ", Do("wait 0.02"));
 	}
 

@@ -16,6 +16,7 @@ namespace UnityEngine
     {
         bool playing;
         double startTime;
+        PlayRecord waiting;
 
         public AudioClip clip { get; set; }
         public float pitch { get; set; } = 1f;
@@ -34,9 +35,7 @@ namespace UnityEngine
 
         void Begin(double time, bool scheduled)
         {
-            playing = true;
-            startTime = time;
-            Host.Sounds.Add(new PlayRecord
+            var record = new PlayRecord
             {
                 source = this,
                 objectName = gameObject != null ? gameObject.name : "",
@@ -45,7 +44,18 @@ namespace UnityEngine
                 volume = volume,
                 time = time,
                 scheduled = scheduled,
-            });
+            };
+            // One clip at a time: a new start replaces the sound still waiting to play, and the
+            // same sound scheduled again is still that one sound.
+            if (playing && startTime > AudioSettings.dspTime)
+            {
+                if (record.Equals(waiting)) return;
+                Host.Sounds.Remove(waiting);
+            }
+            playing = true;
+            startTime = time;
+            waiting = record;
+            Host.Sounds.Add(record);
         }
     }
 }

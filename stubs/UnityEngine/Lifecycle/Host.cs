@@ -48,6 +48,9 @@ namespace UnityEngine
 
         public static bool CoroutinesWaiting { get { return Engine.AnyWaiting(); } }
 
+        /// True from a scene load until the next frame has run the new scene's Starts.
+        public static bool SceneStarting { get; private set; }
+
         /// Live objects of the current scene, in creation order.
         public static IEnumerable<GameObject> SceneObjects
         {
@@ -69,6 +72,7 @@ namespace UnityEngine
             Engine.DropAll();
             Time.timeSinceLevelLoad = 0f;
             CurrentScene = index;
+            SceneStarting = true;
             Engine.building = true;
             try
             {
@@ -92,6 +96,7 @@ namespace UnityEngine
             Input.current = inputQueue.Count > 0 ? inputQueue.Dequeue() : Input.State.Empty;
 
             Engine.RunStarts();                 // 2
+            SceneStarting = false;
             Engine.Tick("Update");              // 3
             Engine.ResumeCoroutines(false);     // 4
             Engine.RunStarts();                 // 5
