@@ -15,8 +15,7 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         bool playing;
-        double startTime;
-        PlayRecord waiting;
+        PlayRecord last;
 
         public AudioClip clip { get; set; }
         public float pitch { get; set; } = 1f;
@@ -24,7 +23,7 @@ namespace UnityEngine
 
         public bool isPlaying
         {
-            get { return playing && clip != null && AudioSettings.dspTime < startTime + clip.length; }
+            get { return playing && clip != null && AudioSettings.dspTime < last.time + clip.length; }
         }
 
         public void Play() { Begin(AudioSettings.dspTime, false); }
@@ -47,14 +46,13 @@ namespace UnityEngine
             };
             // One clip at a time: a new start replaces the sound still waiting to play, and the
             // same sound scheduled again is still that one sound.
-            if (playing && startTime > AudioSettings.dspTime)
+            if (playing && last.time > AudioSettings.dspTime)
             {
-                if (record.Equals(waiting)) return;
-                Host.Sounds.Remove(waiting);
+                if (record.Equals(last)) return;
+                Host.Sounds.Remove(last);
             }
             playing = true;
-            startTime = time;
-            waiting = record;
+            last = record;
             Host.Sounds.Add(record);
         }
     }
