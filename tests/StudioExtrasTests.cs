@@ -43,6 +43,16 @@ public class StudioExtrasTests : StudioTest {
 	}
 
 	[Fact]
+	public void StopInSixFourAfterStepNineLeavesNoDrumSourcePlaying() {
+		Do("value Player.beatsPerMeasureSlider 6");
+		Do("Player.Play");
+		DrumsController drums = Get<DrumsController>();
+		while (drums.eighthBeat < 8) Do("wait 0.05");
+		Do("Player.Stop");
+		Assert.DoesNotContain(drums.mySources, s => s.isPlaying);
+	}
+
+	[Fact]
 	public void SavingADrumTrackIsProOnlyAndTheSavedTrackLoadsAndDeletesInTheNextRun() {
 		Do("DrumsController.DisplayDrumTrackEditor true");
 		Do("DrumsController.SaveDrumTrackAs");

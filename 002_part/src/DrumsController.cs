@@ -240,7 +240,7 @@ public GameObject loadScrollbar;
     {
         eighthBeat = 0;
 
-        for (var i = 0; i < 8; i++)
+        for (var i = 0; i < 16; i++)
         {
             mySources[i].GetComponent<AudioSource>().Stop();
         }
