@@ -258,6 +258,7 @@ public class SQLControllerJava : MonoBehaviour
             if (!string.IsNullOrEmpty(serializedProgression))
             {
                 BinaryFormatter binaryFormatter = new BinaryFormatter();
+                binaryFormatter.Binder = new SharedProgressionBinder();
                 MemoryStream memoryStream = new MemoryStream(Convert.FromBase64String(serializedProgression));
                 chordProgressionList.Add(binaryFormatter.Deserialize(memoryStream) as ChordFile);
                 chordProgressionList[chordProgressionList.Count-1].notes = sqlProgressionList[thisProgressionFile].notes;
@@ -664,4 +665,17 @@ public class SQLControllerJava : MonoBehaviour
     }
 
     public virtual void Main(){}
+}
+
+// Shared progressions come from other players: a row may hold a ChordFile and nothing else.
+public class SharedProgressionBinder : System.Runtime.Serialization.SerializationBinder
+{
+    public override Type BindToType(string assemblyName, string typeName)
+    {
+        if (typeName != typeof(ChordFile).FullName)
+        {
+            throw new System.Runtime.Serialization.SerializationException("A shared progression may not hold " + typeName);
+        }
+        return typeof(ChordFile);
+    }
 }
