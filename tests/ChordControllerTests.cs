@@ -54,6 +54,16 @@ public class ChordControllerTests : StudioTest {
 		Assert.DoesNotContain("Am", TextOf(chords.editorCurrentProgressionText));
 		Do("ChordController.CloseChordProgressionEditor");
 		Assert.Equal("4", TextOf(Get<Player>().measuresText));
+
+		Do("ChordController.DisplayChordProgressionEditor true");
+		Do("ChordController.ClearProgression");
+		Do("ChordController.CloseChordProgressionEditor");
+		Assert.Empty(chords.currentChordProgressionPrefabs);
+		Do("ChordController.DisplayChordProgressionEditor true");
+		OpenLibrary(3);
+		Tap("Am");
+		Do("ChordController.CloseChordProgressionEditor");
+		Assert.Equal("Am", Assert.Single(chords.currentChordProgressionPrefabs).GetComponent<Image>().sprite.name);
 	}
 
 	[Fact]
@@ -83,14 +93,17 @@ public class ChordControllerTests : StudioTest {
 	}
 
 	[Fact]
-	public void ProgressionsLoadWithTheirOwnMeterWhetherBonusOrSavedIn34() {
+	public void ProgressionsLoadWithTheirOwnMeterWhetherBonusSavedOrAutosavedIn34() {
 		ChordController chords = Chords;
 		Player player = Get<Player>();
+		void inThreeFour() {
+			Assert.Equal((3, 8, 24), (player.beatsPerMeasure, player.measures, chords.measureChords.Length));
+		}
 		void load(string name) {
 			Do("ChordController.DisplayLoadProgressionWindow true");
 			Do("ProgressionFilePrefabController[" + Array.IndexOf(Labels(chords.progressionFilePrefabs), name) + "].ChooseProgressionFile");
 			Do("wait 0.2");
-			Assert.Equal((3, 8, 24), (player.beatsPerMeasure, player.measures, chords.measureChords.Length));
+			inThreeFour();
 		}
 		Do("ChordController.DisplayChordProgressionEditor true");
 		load("Country Waltz in G");
@@ -100,6 +113,14 @@ public class ChordControllerTests : StudioTest {
 		Do("ProgressionFilePrefabController[0].ChooseProgressionFile");
 		Assert.Equal(4, player.beatsPerMeasure);
 		load("Waltz A");
+
+		Do("wait 5");
+		Do("pause");
+		PlayerPrefs.SetInt("beatsPerMeasure", 4);
+		PlayerPrefs.Save();
+		Open();
+		(chords, player) = (Chords, Get<Player>());
+		inThreeFour();
 	}
 
 	[Fact]
@@ -306,6 +327,9 @@ public class ChordControllerTests : StudioTest {
 		Do("ChordController.AddChordToLibrary");
 		Do("ChordController.DisplayChordEditor false");
 		Assert.Equal(2, Library().Count(chord => chord == "Custom Chord"));
+		Tap("Custom Chord", "DeleteChord");
+		Tap("Custom Chord", "DeleteChord");
+		Assert.DoesNotContain("Custom Chord", Library());
 		Do("ChordController.DisplayStrumPatternEditor true");
 		Do("ChordController.SaveStrumPatternAs");
 		Do("type My Beat");

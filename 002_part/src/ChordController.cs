@@ -249,10 +249,7 @@ public class ChordController : MonoBehaviour {
 			// older or damaged file never reaches the player.
 			if (autosaveChords.beatsPerMeasure < 2) autosaveChords.beatsPerMeasure = 4;
 			
-			int thisBeatsPerMeasure = PlayerPrefs.GetInt("beatsPerMeasure", 4);
-			// Measures are derived from the saved beats-per-measure preference, not from the
-			// autosave's own value; e.g. 16 chords with a preference of 4 gives 4 measures even if
-			// the file says 3.
+			int thisBeatsPerMeasure = autosaveChords.beatsPerMeasure;
 			int thisTotalMeasures = autosaveChords.chords.Length / thisBeatsPerMeasure;
 			playerScript.SetBeatsPerMeasureAndMeasures(autosaveChords.beatsPerMeasure, thisTotalMeasures);
 		}
@@ -1093,8 +1090,9 @@ public class ChordController : MonoBehaviour {
 		thisRectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, thisHeight);
 		
 		//Edit saved chords
+		if (thisSimpleList.Count == 0) return;
 		currentChord = thisSimpleList[0];
-		nextChord = thisSimpleList[1];
+		nextChord = thisSimpleList.Count > 1 ? thisSimpleList[1] : thisSimpleList[0];
 		
 		//Edit chord to first chord in progression for Chord Editor
 		chordEditorChord = new Chord();
@@ -1880,9 +1878,10 @@ public class ChordController : MonoBehaviour {
 		}
 		
 	public void DeleteChordFromLibrary(int thisChordIndex) {
-		// Removes by the chord's index field used as a list position; this holds only while each
-		// custom chord's index equals its place in ChordsList.
+		// Removes by the chord's index field used as a list position; the custom chords after it
+		// are renumbered, so each custom chord's index stays its place in ChordsList.
 		ChordsList.RemoveAt(menuChordsList[thisChordIndex].index);
+		for (int i = numberOfStockChords; i < ChordsList.Count; i ++) ChordsList[i].index = i;
 		numberOfCustomChords --;
 		StartCoroutine(UpdateChordLibrary());
 		}
@@ -2002,6 +2001,7 @@ public class ChordController : MonoBehaviour {
 	public void SetChordHelper() {
 		List<Chord> thisSimpleList = new List<Chord>();
 			for (int i = 0; i < measureChords.Length; i ++) { if (measureChords[i].name != "Rest") thisSimpleList.Add(measureChords[i]); }
+		if (thisSimpleList.Count == 0) return;
 		Debug.Log("SetChordHelper | Setting chord editor chord to " + thisSimpleList[0].name + " | index: " + thisSimpleList[0].index);
 		chordEditorChord = new Chord();
 		chordEditorChord.name = thisSimpleList[0].name;
