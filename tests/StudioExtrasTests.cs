@@ -64,6 +64,10 @@ public class StudioExtrasTests : StudioTest {
 		Do("DrumsController.ChooseDrumSound 5");
 		Do("DrumsController.SaveDrumTrackAs");
 		Do("type My Beat");
+		Do("DrumsController.ChooseDrumBeat 0");
+		Do("DrumsController.ChooseDrumSound 4");
+		Do("wait 5");
+		Do("pause");
 
 		Open();
 		Do("DrumsController.DisplayDrumTrackEditor true");

@@ -547,7 +547,7 @@ public GameObject loadScrollbar;
         thisDrumFile = new DrumFile();
         thisDrumFile.name = string.Empty + enteredFilename;
         enteredFilename = string.Empty;
-        thisDrumFile.sequence = currentSequence;
+        thisDrumFile.sequence = (int[])currentSequence.Clone();
 
         // If we have an Autosave, remove the old one before adding the new one
         if (thisDrumFile.name.Contains("Autosave"))
