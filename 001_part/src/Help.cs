@@ -742,14 +742,16 @@ public class Help : MonoBehaviour {
 
 	void DrawArrows(int windowID){
 		if(showArrows){
+			float arrowsBottom = 0;
 			for(int i = 0; i < currentTip.arrowList.Length; i++){
-				// Spaces stack in the layout, so each arrow after the first is shifted below the
-				// one before it, not placed from the top.
-				GUILayout.Space(arrowRects[i].y);
+				// Spaces stack in the layout, so each arrow's space is counted from the bottom of the
+				// one before it, which places it at its own y from the top.
+				GUILayout.Space(arrowRects[i].y - arrowsBottom);
 				GUILayout.BeginHorizontal();
 				GUILayout.Space(arrowRects[i].x);
 				GUILayout.Label(currentTip.arrowList[i].graphic, GUILayout.Width(64 * HDMult), GUILayout.Height(64 * HDMult));
 				GUILayout.EndHorizontal();
+				arrowsBottom = arrowRects[i].y + 64 * HDMult;
 			}
 		}
 	}
