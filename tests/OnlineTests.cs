@@ -15,13 +15,6 @@ public class OnlineTests : StudioTest {
 		Open();
 	}
 
-	// 001's SQLController.Start throws on an empty answer (its own comment says so), so this start is not checked for errors
-	void OpenWithoutAnswer(string proxy) {
-		Environment.SetEnvironmentVariable("http_proxy", proxy);
-		Commands.Start(prefsPath, 1);
-		Commands.Execute("wait 0.5");
-	}
-
 	[Fact]
 	public void SharedListIsShownAndImportingLoadsTheProgressionOnceAndRefreshListsNewRows() {
 		using ServerProcess server = new ServerProcess(Seed);
@@ -77,7 +70,7 @@ public class OnlineTests : StudioTest {
 	public void WithoutAnAnswerTheNoConnectionWindowShowsUntilReconnectReachesTheServer(bool emptyTable) {
 		using ServerProcess server = new ServerProcess("");
 		if (!emptyTable) server.Dispose();
-		OpenWithoutAnswer(server.Proxy);
+		Reopen(server.Proxy);
 
 		Do("SQLControllerJava.DisplayShareProgressionWindow true");
 		Do("SQLControllerJava.DisplayDownloadSQLProgressionWindow true");

@@ -495,6 +495,7 @@ public class Help : MonoBehaviour {
 		}
 
 		stateDone = true;
+		bool waitingForCustomChords = false;
 		if(tipState == 3){ //stateThree
 			for(int i = 0; i < stateThreeList.Length; i++){
 				for(int arrayIter = 0; arrayIter < tipList.Length; arrayIter++){
@@ -506,13 +507,14 @@ public class Help : MonoBehaviour {
 							i = stateThreeList.Length; arrayIter = tipList.Length; // break out of loops
 							stateDone = false;
 						}
+						else waitingForCustomChords = true;
 					}
 				}
 			}
 			// If tip 12 is the only unviewed one and there are no custom chords, the state is
-			// still marked done and tip 12 is skipped.
+			// not marked done, so tip 12 shows once there are custom chords.
 			if(stateDone){
-				stateThreeDone = 1;
+				if(!waitingForCustomChords) stateThreeDone = 1;
 				tipState = 99;
 				tipVisible = false;
 				tipEndTime = Time.time;

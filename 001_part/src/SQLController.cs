@@ -17,9 +17,8 @@ public class SQLController : MonoBehaviour {
 		string tableRowsDataString = tableRowsData.text;
 		
 		tableRows = tableRowsDataString.Split(';');
-		// Throws if the response is empty of the key, since IndexOf returns -1 and shifts the
-		// substring start.
-		print (GetDataValue(tableRows[0], "name:"));
+		// An empty response (no connection) has no row to print.
+		if(tableRows[0] != string.Empty) print (GetDataValue(tableRows[0], "name:"));
 	}
 	
 	/// <summary>
@@ -38,9 +37,9 @@ public class SQLController : MonoBehaviour {
 		SQLChordProgression newProg;
 
 		foreach(string row in tableRows){
-			// Compares by content, so any earlier row equal to the last one also stops the loop.
+			// Compares by content, so any earlier row equal to the last one is skipped too.
 			if(row == tableRows[tableRows.Length - 1]){ // last row contains nothing, so supress it so we don't create a blank progression entry
-				return;
+				continue;
 			}
 			else if(row != null){
 
