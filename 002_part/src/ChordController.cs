@@ -877,7 +877,7 @@ public class ChordController : MonoBehaviour {
 									if (i2 == unorderedList.Count-1) {
 										thisMasterKeyListChordIndex ++;
 										if (thisMasterKeyListChordIndex > 6) thisMasterKeyListChordIndex = 0;
-										i2 = 0;
+										i2 = -1;
 									}
 								}
 							}

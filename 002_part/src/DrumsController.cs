@@ -159,7 +159,7 @@ public GameObject loadScrollbar;
                     currentLoop++;
                 }
 
-                PlayDrums(eighthBeat, playStartTimedsp);
+                PlayDrums(eighthBeat, nextEighthTime);
 
                 nextCueTime = playStartTime + (currentLoop * (eighthInterval * 16)) + eighthInterval * (eighthBeat + 1);
                 nextEighthTime = playStartTimedsp + (currentLoop * (eighthInterval * 16)) + eighthInterval * (eighthBeat + 1);
@@ -182,6 +182,8 @@ public GameObject loadScrollbar;
         {
             enteredFilename = "Autosave";
             StartCoroutine(SaveDrumSequences());
+            // the app ends before the coroutine resumes, so the list it added to is written now
+            ResaveDrumSequences();
         }
     }
 

@@ -190,7 +190,7 @@ public class SQLControllerJava : MonoBehaviour
         {
             if (thisRow == tableRows[tableRows.Length-1])
             {
-                return;
+                continue;
             }
             if (thisRow != null)
             {
@@ -471,14 +471,30 @@ public class SQLControllerJava : MonoBehaviour
         tableRowsDataString = tableRowsData.text;
 
         tableRows = tableRowsDataString.Split(";"[0]);
-        PopulateProgressions();
-        DeserializeProgressions();
+        if (tableRows[0] == string.Empty)
+        {
+            noConnection = true;
+        }
+        else
+        {
+            noConnection = false;
+            PopulateProgressions();
+            DeserializeProgressions();
+        }
 
         progressionFileContentParent.SetActive(true);
         refreshLoadingText.SetActive(false);
         refreshButton.SetActive(true);
 
-        StartCoroutine(UpdateSQLProgressionFileDisplay());
+        if (noConnection == true)
+        {
+            loadProgressionWindow.SetActive(false);
+            DisplayNoConnectionWindow(true);
+        }
+        else
+        {
+            StartCoroutine(UpdateSQLProgressionFileDisplay());
+        }
     }
 
     public virtual void DisplayShareProgressionWindow(bool shouldDisplay)
@@ -648,7 +664,6 @@ public class SQLControllerJava : MonoBehaviour
         sharedChordProgressionSerialized = Convert.ToBase64String(memoryStream.GetBuffer());
 
         StartCoroutine(InsertProgressionIntoSQL(sharedChordProgression.name, sharedChordProgression.beatsPerMeasure, sharedChordProgressionSerialized, sharedChordProgression.notes, SystemInfo.deviceUniqueIdentifier, DateTime.Now));
-        DisplaySharedMessage();
     }
 
     public virtual IEnumerator InsertProgressionIntoSQL(string name, int bpm, string serializedProgression, string notes, string uploadedByID, DateTime uploadDate)
@@ -662,6 +677,10 @@ public class SQLControllerJava : MonoBehaviour
 
         WWW progressionUpload = new WWW("http://progressions.example/insertchordprogression.php", form);
         yield return progressionUpload;
+        if (string.IsNullOrEmpty(progressionUpload.error))
+        {
+            DisplaySharedMessage();
+        }
     }
 
     public virtual void Main(){}

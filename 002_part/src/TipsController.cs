@@ -192,8 +192,8 @@ public class TipsController : MonoBehaviour {
 		for ( int i = 0; i < tipList.Count; ++i ){
 			tipList[i].viewed = 0;
 		}
-		// States 0 to 7 are cleared; a stored flag for state 8 stays as it was.
-		for ( int j = 0; j < 8; ++j ){
+		// States 0 to 8 are cleared.
+		for ( int j = 0; j < 9; ++j ){
 			PlayerPrefs.SetInt("AllTipsViewedForState" + j, 0);
 		}
 		SaveTipsViewed();

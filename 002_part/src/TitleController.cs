@@ -28,9 +28,8 @@ public class TitleController : MonoBehaviour {
 	}
 	// Update is called once per frame
 	public virtual void Update () {
-		// The condition stays true after loading starts, so the coroutine can start again each
-		// frame until the scene changes.
-		if (autoLoad == 1 && GetComponent<UnityEngine.AudioSource>().isPlaying == false)
+		// Loading starts once, when the intro stops.
+		if (autoLoad == 1 && !isLoading && GetComponent<UnityEngine.AudioSource>().isPlaying == false)
 		{ isLoading = true;
 			StartCoroutine(LoadStudio());
 		}
