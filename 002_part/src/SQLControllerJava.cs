@@ -466,21 +466,7 @@ public class SQLControllerJava : MonoBehaviour
 
     public virtual IEnumerator ConnectToDBUpdateSQLProgressionDisplay()
     {
-        tableRowsData = new WWW ("http://progressions.example/getallprogressions.php");
-        yield return tableRowsData;
-        tableRowsDataString = tableRowsData.text;
-
-        tableRows = tableRowsDataString.Split(";"[0]);
-        if (tableRows[0] == string.Empty)
-        {
-            noConnection = true;
-        }
-        else
-        {
-            noConnection = false;
-            PopulateProgressions();
-            DeserializeProgressions();
-        }
+        yield return StartCoroutine(ConnectToDB());
 
         progressionFileContentParent.SetActive(true);
         refreshLoadingText.SetActive(false);
