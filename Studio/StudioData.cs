@@ -173,7 +173,7 @@ public static class StudioData {
 		("Share", 8, "Add a note about your progression, then tap share to upload it."),
 	};
 
-	//Help (001) staged tips: position = index; at most 2 arrows each
+	//Help staged tips: position = index; at most 2 arrows each
 	public static Help.Tip[] HelpTips () {
 		return new Help.Tip[] {
 			MakeHelpTip(0,  "Welcome",           "Welcome! Tips like this one will guide you. Tap to dismiss a tip.", 0, 0),
