@@ -531,7 +531,7 @@ public class ChordController : MonoBehaviour {
 		currentChord = measureChords[0];
 		nextChord = measureChords[1];
 		
-		double thisNextBeatTime = new double();
+		double thisNextBeatTime;
 		if (nextChord.name != "Rest") {
 			if (strumPattern[2] < 3) {
 				// Slot 2 is the second quarter beat, one eighth after the next eighth beat, so it
@@ -584,8 +584,7 @@ public class ChordController : MonoBehaviour {
 			float thisLerp = thisFinalPosition + (thisMultiplier * (thisOnePosition - thisFinalPosition));
 			thisRectTransform.position = new Vector3(thisLerp, thisRectTransform.position.y, thisRectTransform.position.z);
 			} else { 
-				float thisLerp0 = thisOnePosition;
-				thisRectTransform.position = new Vector3(thisLerp0, thisRectTransform.position.y, thisRectTransform.position.z);
+				thisRectTransform.position = new Vector3(thisOnePosition, thisRectTransform.position.y, thisRectTransform.position.z);
 			}
 	}
 	
@@ -710,22 +709,17 @@ public class ChordController : MonoBehaviour {
 	
 	///Start of "While Progression Menu Open Only" functions for updating UI and editing chord progression///
 	public IEnumerator UpdateChordProgressionAfterBeatChange (int beatsPerMeasure) {
-		int thisRoundedTotalMeasures = new int();
 		// Rounds up to whole measures, e.g. 10 beats at 4 per measure gives 3 measures, so 12
 		// beats, padded with 2 rests.
-		thisRoundedTotalMeasures = (int)System.Math.Ceiling((double)(measureChords.Length*1f / beatsPerMeasure));
-		float totalMeasures = (measureChords.Length*1f / beatsPerMeasure);
+		int thisRoundedTotalMeasures = (int)System.Math.Ceiling(measureChords.Length*1f / beatsPerMeasure);
 
-		int thisTotalBeatsNeeded = new int();
-		thisTotalBeatsNeeded = thisRoundedTotalMeasures * beatsPerMeasure;
+		int thisTotalBeatsNeeded = thisRoundedTotalMeasures * beatsPerMeasure;
 		
-		int thisBeatDifference = new int();
-		thisBeatDifference = thisTotalBeatsNeeded - measureChords.Length;
+		int thisBeatDifference = thisTotalBeatsNeeded - measureChords.Length;
 		Chord[] tempMeasureChords;
 		if (thisBeatDifference > 0) {
 			
 			//Copy over existing measure chords
-			tempMeasureChords = null;
 			tempMeasureChords = measureChords;
 			measureChords = new Chord[measureChords.Length + thisBeatDifference];
 			for (int i = 0; i < tempMeasureChords.Length; i ++) measureChords[i] = tempMeasureChords[i];
@@ -742,18 +736,13 @@ public class ChordController : MonoBehaviour {
 			if (measureChords[i].name == "Rest") numberOfRests ++; else break;
 			}
 			
-		int fullMeasuresOfRests = new int();
-		// numberOfRests/beatsPerMeasure is integer division, so Floor has nothing to round here.
-		fullMeasuresOfRests = (int)System.Math.Floor((double)(numberOfRests / beatsPerMeasure));
+		int fullMeasuresOfRests = numberOfRests / beatsPerMeasure;
 		
 		// Trims all but one fully empty trailing measure, e.g. 3 empty measures at 4 beats removes
 		// 8 beats and keeps one blank measure.
 		if (fullMeasuresOfRests >= 2) {
-			tempMeasureChords = null;
 			tempMeasureChords = new Chord[measureChords.Length - (fullMeasuresOfRests - 1) * beatsPerMeasure];
 			for (int i = 0; i < tempMeasureChords.Length; i ++) tempMeasureChords[i] = measureChords[i];
-			measureChords = null;
-			measureChords = new Chord[tempMeasureChords.Length];
 			measureChords = tempMeasureChords;
 			}
 	
@@ -761,8 +750,7 @@ public class ChordController : MonoBehaviour {
 		yield return new WaitForEndOfFrame();
 		
 		//Update measure number if needed
-		int maxMeasures = new int();
-		maxMeasures = measureChords.Length / beatsPerMeasure;
+		int maxMeasures = measureChords.Length / beatsPerMeasure;
 		playerScript.UpdateMeasures(maxMeasures);
 		
 		yield return new WaitForEndOfFrame();
@@ -773,8 +761,7 @@ public class ChordController : MonoBehaviour {
 	//Similar to above, but updates beat right away when we need it (after chord progression updates); otherwise coroutine has issues.
 	public IEnumerator GetMaxMeasures(int beatsPerMeasure) {
 		yield return new WaitForEndOfFrame();
-		int maxMeasures = new int();
-		maxMeasures = measureChords.Length / beatsPerMeasure;
+		int maxMeasures = measureChords.Length / beatsPerMeasure;
 		playerScript.maxMeasures = maxMeasures;
 		}
 		
@@ -787,7 +774,7 @@ public class ChordController : MonoBehaviour {
 	public void UpdateChordMenuList () {
 		//Update chord menu list for chord library display
 			unorderedList.Clear();
-			bool thisShouldAdd = new bool();
+			bool thisShouldAdd;
 			for (int i = 0; i < ChordsList.Count; i++){
 				
 				thisShouldAdd = true;
@@ -844,7 +831,6 @@ public class ChordController : MonoBehaviour {
 						int thisMasterKeyListChordIndex = 0;
 						string thisShouldAppendString = string.Empty;
 						int thisTimesRepeated;
-						thisTimesRepeated = new int();
 						for (int i = 0; i < unorderedList.Count; i ++) {
 							thisTimesRepeated = 0;
 							for (int i2 = 0; i2 < unorderedList.Count; i2 ++) {
@@ -954,8 +940,7 @@ public class ChordController : MonoBehaviour {
 		RectTransform thisRectTransform = (RectTransform)(playingNextChord.GetComponent(typeof(RectTransform)));
 		RectTransform thisOneReference = (RectTransform)(nextChordPositionOneReference.GetComponent(typeof(RectTransform)));
 		float thisOnePosition = thisOneReference.position.x;
-		float thisFinalPosition = thisOnePosition;
-		thisRectTransform.position = new Vector3(thisFinalPosition, thisRectTransform.position.y, thisRectTransform.position.z);
+		thisRectTransform.position = new Vector3(thisOnePosition, thisRectTransform.position.y, thisRectTransform.position.z);
 		}
 	}
 	public IEnumerator UpdatePlayingStrumPattern() {
@@ -1075,19 +1060,17 @@ public class ChordController : MonoBehaviour {
 			currentChordProgressionPrefabs[i] = thisGameObject;
 			thisImage = (Image)(thisGameObject.GetComponent(typeof(Image)));
 			thisImage.sprite = thisSimpleList[i].graphic;
-			thisText = null;
 			thisText = (Text)(thisGameObject.GetComponentInChildren(typeof(Text)));
 			if (thisSimpleList[i].isCustom || thisSimpleList[i].showName) thisText.text = thisSimpleList[i].name; else thisText.text = string.Empty;
 		}
 		
-		//Change content height to show at least 1 extra chord so scroll function works once we go beyond 7 chords
-		float thisHeight = new float();
+		//Change content width to show at least 1 extra chord so scroll function works once we go beyond 7 chords
 		// Each chord cell is 96 wide and the content is at least 8 cells, so scrolling works once
 		// more than seven chords are listed.
-		thisHeight = currentChordProgressionPrefabs.Length * 96;
-		if (thisHeight < 96 * 8) thisHeight = 96 * 8;
+		float thisWidth = currentChordProgressionPrefabs.Length * 96;
+		if (thisWidth < 96 * 8) thisWidth = 96 * 8;
 		RectTransform thisRectTransform = (RectTransform)(currentChordProgressionContent.GetComponent(typeof(RectTransform)));
-		thisRectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, thisHeight);
+		thisRectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, thisWidth);
 		
 		//Edit saved chords
 		if (thisSimpleList.Count == 0) return;
@@ -1301,7 +1284,6 @@ public class ChordController : MonoBehaviour {
 			thisGameObject.transform.parent = strumLoadContentParent.transform;
 			thisGameObject.transform.localScale = new Vector3(1, 1, 1);
 			strumLoadFilePrefabs[i] = thisGameObject;
-			thisText = null;
 			thisText = (Text)(thisGameObject.GetComponentInChildren(typeof(Text)));
 			thisText.text = strumFileList[i].name;
 			thisScript = (StrumFilePrefabController)(thisGameObject.GetComponent(typeof(StrumFilePrefabController)));
@@ -1447,10 +1429,9 @@ public class ChordController : MonoBehaviour {
 			beatChordPrefabs[beatChordPrefabs.Length - 1] = thisPrefab;
 			
 			//Resize content window
-			float thisWidth = new float();
 			// Each beat cell is 133 wide plus two buttons' width, e.g. 8 beats gives 1330, with
 			// 668 as the floor.
-			thisWidth = thisTotalBeats * 133 + 266;
+			float thisWidth = thisTotalBeats * 133 + 266;
 			if (thisWidth < 668) thisWidth = 668;
 			RectTransform thisRectTransform = (RectTransform)(editorProgressionContentParent.GetComponent(typeof(RectTransform)));
 			thisRectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, thisWidth);
@@ -1515,10 +1496,9 @@ public class ChordController : MonoBehaviour {
 		}
 		
 	public void DeleteLastMeasure () {
-		Chord[] thisTempChords = null;
 		// Drops the last beatsPerMeasure slots; the delete button only appears with two or more
 		// measures, so at least one measure stays.
-		thisTempChords = new Chord[measureChords.Length - playerScript.beatsPerMeasure];
+		Chord[] thisTempChords = new Chord[measureChords.Length - playerScript.beatsPerMeasure];
 		for (int i = 0; i < thisTempChords.Length; i ++) thisTempChords[i] = measureChords[i];
 		measureChords = thisTempChords;
 		playerScript.UpdateMeasures(measureChords.Length / playerScript.beatsPerMeasure);
@@ -1526,16 +1506,13 @@ public class ChordController : MonoBehaviour {
 		}
 	
 	public void AddMeasure () {
-		Chord[] thisTempChords = null;
-		thisTempChords = new Chord[measureChords.Length + playerScript.beatsPerMeasure];
+		Chord[] thisTempChords = new Chord[measureChords.Length + playerScript.beatsPerMeasure];
 		for (int i = 0; i < thisTempChords.Length; i ++) {
 			if (i < measureChords.Length) { thisTempChords[i] = measureChords[i]; } else { thisTempChords[i] = ChordsList[35]; }
 		}
 		measureChords = thisTempChords;
 		
-		int thisMaxMeasures;
-		thisMaxMeasures = new int();
-		thisMaxMeasures = measureChords.Length / playerScript.beatsPerMeasure;
+		int thisMaxMeasures = measureChords.Length / playerScript.beatsPerMeasure;
 		playerScript.UpdateMeasures(thisMaxMeasures);
 		
 		StartCoroutine(UpdateChordProgressionEditor());
@@ -1602,7 +1579,6 @@ public class ChordController : MonoBehaviour {
 			thisGameObject.transform.parent = progressionFileContentParent.transform;
 			thisGameObject.transform.localScale = new Vector3(1, 1, 1);
 			progressionFilePrefabs[i] = thisGameObject;
-			thisText = null;
 			thisText = (Text)(thisGameObject.GetComponentInChildren(typeof(Text)));
 			thisText.text = chordFileList[i].name;
 			thisScript = (ProgressionFilePrefabController)(thisGameObject.GetComponent(typeof(ProgressionFilePrefabController)));
@@ -1717,11 +1693,10 @@ public class ChordController : MonoBehaviour {
 			chordLibraryChordPrefabs[chordLibraryChordPrefabs.Length - 1] = thisGameObject;
 			
 		//Resize Contents to fit chord menu rows
-		float thisHeight = new float();
 		// Five chords per row at 94 high each, e.g. 12 buttons make 3 rows of 282, raised to the
 		// 360 minimum.
-		int thisRows = (int)Math.Ceiling((double)(chordLibraryChordPrefabs.Length / 5f));
-		thisHeight = thisRows * 94 + 0;
+		int thisRows = (int)Math.Ceiling(chordLibraryChordPrefabs.Length / 5f);
+		float thisHeight = thisRows * 94;
 		if (thisHeight < 360) thisHeight = 360;
 		RectTransform thisRectTransform = (RectTransform)(chordLibraryContentParent.GetComponent(typeof(RectTransform)));
 		thisRectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, thisHeight);
@@ -1747,7 +1722,6 @@ public class ChordController : MonoBehaviour {
 		if (showOtherChords == 1) thisToggle.isOn = true; else thisToggle.isOn = false;
 		
 		bool thisCheckKey;
-		thisCheckKey = new bool();
 		Text thisKey = null;
 		for (int i = 0; i < filterKeysToggles.Length; i ++) {
 			thisKey = (Text)(filterKeysToggles[i].GetComponentInChildren(typeof(Text)));
@@ -1922,9 +1896,7 @@ public class ChordController : MonoBehaviour {
 		//Update Frets
 		Button thisFretButton = null;
 		ColorBlock thisColorBlock;
-		thisColorBlock = new ColorBlock();
-		int thisFretButtonNoteIndex;
-		thisFretButtonNoteIndex = new int();
+		int thisFretButtonNoteIndex = 0;
 		ChordEditorButtonController thisScript = null;
 		for (int i = 0; i < chordEditorStringList.Length; i ++) {
 			// Fret value 99 marks a muted string; it matches no fret button, so none is
@@ -1932,7 +1904,7 @@ public class ChordController : MonoBehaviour {
 			if (chordEditorChord.fretIndexes[i] == 99) chordEditorStringList[i].muteLabel.SetActive(true); else chordEditorStringList[i].muteLabel.SetActive(false);
 			for (int i2 = 0; i2 < chordEditorStringList[i].fretButtons.Length; i2 ++) {
 				thisFretButton = (Button)chordEditorStringList[i].fretButtons[i2].GetComponent(typeof(Button));
-				thisColorBlock = (ColorBlock)thisFretButton.colors;
+				thisColorBlock = thisFretButton.colors;
 				
 				if (chordEditorChord.fretIndexes[i] == i2) {
 					thisColorBlock.normalColor = chordEditorSelectedColor;
@@ -2057,8 +2029,7 @@ public class ChordController : MonoBehaviour {
 		chordEditorKeysMenu.SetActive(false);
 		
 		//When we close; make an array of selected keys
-		List<string> thisKeysList = null;
-		thisKeysList = new List<string>();
+		List<string> thisKeysList = new List<string>();
 		string thisKey = null;
 		for (int i = 0; i < chordEditorKeysMenuToggles.Length; i ++) {
 			thisToggle = (Toggle)chordEditorKeysMenuToggles[i].GetComponent(typeof(Toggle));
@@ -2140,8 +2111,7 @@ public class ChordController : MonoBehaviour {
 	if (numberOfCustomChords == 0) return;
 	
 	//Create list of chord save files
-	List<CustomChordSave> thisListOfCustomChords = null;
-	thisListOfCustomChords = new List<CustomChordSave>();
+	List<CustomChordSave> thisListOfCustomChords = new List<CustomChordSave>();
 	
 	//Load them into our array
 	for (int i = 0; i < numberOfCustomChords; i ++) {
@@ -2178,8 +2148,7 @@ public class ChordController : MonoBehaviour {
 	if (numberOfCustomChords == 0) return;
 	
 	//Create list of only custom chords
-	List<CustomChordSave> thisListOfCustomChords = null;
-	thisListOfCustomChords = new List<CustomChordSave>();
+	List<CustomChordSave> thisListOfCustomChords = new List<CustomChordSave>();
 	CustomChordSave thisTempChord = null;
 		
 	// Custom chords are taken as everything past numberOfStockChords, so stock chords must always
@@ -2210,8 +2179,7 @@ public class ChordController : MonoBehaviour {
 	}
 	
 	public void SaveChords() {
-		ChordFile thisChordFile = null;
-		thisChordFile = new ChordFile();
+		ChordFile thisChordFile = new ChordFile();
 		thisChordFile.name = string.Empty + enteredFilename;
 		thisChordFile.notes = currentNotes;
 		thisChordFile.beatsPerMeasure = playerScript.beatsPerMeasure;
@@ -2292,13 +2260,11 @@ public class ChordController : MonoBehaviour {
 		
 		//for each chord in bonus list, check for saved prefs.  If it is 1, add it, and re-save it
 		for (int i = 0; i < bonusChordsList.Count; i ++) {
-			int thisUnlocked;
-			thisUnlocked = new int();
 			// A bonus name's flag defaults to 1, which adds it; it is then set to 0, so a bonus
 			// progression is added only once per removal cycle.
-			thisUnlocked = PlayerPrefs.GetInt(string.Empty + bonusChordsList[i].name, 1);
+			int thisUnlocked = PlayerPrefs.GetInt(string.Empty + bonusChordsList[i].name, 1);
 			if (thisUnlocked == 1) {
-				chordFileList.Add(bonusChordsList[i] as ChordFile);
+				chordFileList.Add(bonusChordsList[i]);
 				PlayerPrefs.SetInt(string.Empty + bonusChordsList[i].name, 0);
 				}
 				
@@ -2311,8 +2277,7 @@ public class ChordController : MonoBehaviour {
 	
 	public void SaveStrumPatterns() {
 
-		StrumFile thisStrumFile = null;
-		thisStrumFile = new StrumFile();
+		StrumFile thisStrumFile = new StrumFile();
 		thisStrumFile.name = string.Empty + enteredStrumFilename;
 		// Relies on StrumFile creating its strumPattern array at least as long as this one.
 		for (int i = 0; i < strumPattern.Length; i ++) { thisStrumFile.strumPattern[i] = strumPattern[i]; }
@@ -2385,7 +2350,7 @@ public class ChordController : MonoBehaviour {
 		for (int i = 0; i < bonusStrumFileList.Length; i ++) {
 			// Bonus patterns are always added again after the saved copies are removed, so they
 			// stay present and in their set order.
-			strumFileList.Add(bonusStrumFileList[i] as StrumFile);
+			strumFileList.Add(bonusStrumFileList[i]);
 			PlayerPrefs.SetInt(string.Empty + bonusStrumFileList[i].name, 0);
 			}
 		
@@ -2400,8 +2365,7 @@ public class ChordController : MonoBehaviour {
 			}
 		
 		//Get only selected keys
-		List<string> chosenKeys = null;
-		chosenKeys = new List<string>();
+		List<string> chosenKeys = new List<string>();
 		
 		for (int i = 0; i < masterKeyList.Count; i ++) {
 			for (int i2 = 0; i2 < keys.Count; i2 ++) {
