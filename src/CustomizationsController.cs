@@ -130,8 +130,7 @@ public class CustomizationsController : MonoBehaviour {
 				// unlockDisplayDelay seconds of idle screen.
 				if (Time.time > unlockDisplayDelayStartTime + unlockDisplayDelay) {
 										
-					List<int> unlockableImageIndexes = null;
-					unlockableImageIndexes = new List<int>();
+					List<int> unlockableImageIndexes = new List<int>();
 					// Starts at 3 because images 0 to 2 are never locked and need no popup.
 					for (int i = 3; i < backgroundImageLocks.Length; i++) {
 						if (backgroundImageLocks[i].locked == false && backgroundImageLocks[i].unlockDisplayed == false) {
@@ -350,11 +349,9 @@ public class CustomizationsController : MonoBehaviour {
 	/// Saves 1 for locked and 0 for unlocked; 99 is never written back.
 	/// </summary>
 	public void SaveLocks () {
-		bool locked = true;
-		
 		int lockValue;
 		for (int i = 0; i < backgroundImageLocks.Length; i++) {
-			if (backgroundImageLocks[i].locked == locked) {
+			if (backgroundImageLocks[i].locked) {
 				lockValue = 1;
 			} else {
 				lockValue = 0;

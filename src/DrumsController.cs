@@ -545,8 +545,7 @@ public GameObject loadScrollbar;
 
     public IEnumerator SaveDrumSequences()
     {
-        DrumFile thisDrumFile = null;
-        thisDrumFile = new DrumFile();
+        DrumFile thisDrumFile = new DrumFile();
         thisDrumFile.name = string.Empty + enteredFilename;
         enteredFilename = string.Empty;
         thisDrumFile.sequence = (int[])currentSequence.Clone();
@@ -633,12 +632,11 @@ public GameObject loadScrollbar;
 
         for (var i = 0; i < bonusSequences.Count; i++)
         {
-            var thisUnlocked = 0;
-            thisUnlocked = PlayerPrefs.GetInt(string.Empty + bonusSequences[i].name, 1);
+            var thisUnlocked = PlayerPrefs.GetInt(string.Empty + bonusSequences[i].name, 1);
 
             if (thisUnlocked == 1)
             {
-                drumFileList.Add(bonusSequences[i] as DrumFile);
+                drumFileList.Add(bonusSequences[i]);
                 PlayerPrefs.SetInt(string.Empty + bonusSequences[i].name, 0);
             }
         }

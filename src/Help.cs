@@ -39,7 +39,7 @@ public class Help : MonoBehaviour {
 	//stateZero = new user, tap on tips to get used to following on
 	//stateOne = plays progression (isPlaying, still viewed, but also not editPanel open)
 	//stateTwo = sound option menu open
-	//stateThree = midiMenu is open
+	//stateThree = chordMenu is open
 	//stateFour = filterMenu is open
 	//stateFive = custom chord menu is open
 	//stateSix = drum editor open
@@ -176,13 +176,13 @@ public class Help : MonoBehaviour {
 		int chordSw = PlayerPrefs.GetInt("chordWindowOpen", 0);
 		int drumSw = PlayerPrefs.GetInt("DrumWindowOpen", 0);
 		int progSw = PlayerPrefs.GetInt("chordProgressionWindowOpen", 0);
-		int midiSw = PlayerPrefs.GetInt("chordMenuOpen", 0);
+		int chordMenuSw = PlayerPrefs.GetInt("chordMenuOpen", 0);
 		int filterSw = PlayerPrefs.GetInt("filterWindowOpen", 0);
 
 		
 		// Tips of states zero and one are hidden while any editor window is open; later states
 		// belong to those windows and stay up.
-		if(editSw == 1 || chordSw == 1 || drumSw == 1 || progSw == 1 || midiSw == 1 || filterSw == 1){
+		if(editSw == 1 || chordSw == 1 || drumSw == 1 || progSw == 1 || chordMenuSw == 1 || filterSw == 1){
 			PlayerPrefs.SetInt("windowsOpen", 1);
 			if(tipState == 0 || tipState == 1){
 				tipVisible = false;
@@ -342,7 +342,7 @@ public class Help : MonoBehaviour {
 		int prefDrumSw = PlayerPrefs.GetInt("DrumWindowOpen", 0);
 		int prefPlaySw = PlayerPrefs.GetInt("isPlaying", 0);
 		int prefProgSw = PlayerPrefs.GetInt("chordProgressionWindowOpen", 0);
-		int prefMidiSw = PlayerPrefs.GetInt("chordMenuOpen", 0);
+		int prefChordMenuSw = PlayerPrefs.GetInt("chordMenuOpen", 0);
 		int prefFilterSw = PlayerPrefs.GetInt("filterWindowOpen", 0);
 		int prefCustomSw = PlayerPrefs.GetInt("customChordWindowOpen", 0);
 		int prefEditorSw = PlayerPrefs.GetInt("drumEditorOpen", 0);
@@ -373,7 +373,7 @@ public class Help : MonoBehaviour {
 				tipState = 99;
 			}
 		}
-		if(prefMidiSw == 1){
+		if(prefChordMenuSw == 1){
 			if(stateThreeDone == 0){
 				tipState = 3;
 			}

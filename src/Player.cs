@@ -840,8 +840,7 @@ public class Player : MonoBehaviour {
 	/// </summary>
 	public void DisplayVolumeControls (bool shouldDisplay) {
 		
-		bool stupidFix = true;
-		if (volumeControlsParent.activeSelf == stupidFix) {
+		if (volumeControlsParent.activeSelf == true) {
 			shouldDisplay = false;
 		}
 		
@@ -1009,17 +1008,17 @@ public class Player : MonoBehaviour {
 	public void RateAndExitApp () {
 		statsScript.UpdateTime();
 		
-		float onScreenAdDelay = PlayerPrefs.GetFloat("appRateDelay", rateAppFrequency);
+		float rateAppDelay = PlayerPrefs.GetFloat("appRateDelay", rateAppFrequency);
 		// After the user has rated, the prompt never shows again. Free builds then show the other
 		// app's panel, and Pro builds quit.
-		if (statsScript.appRuntimeTotal > onScreenAdDelay && PlayerPrefs.GetInt("didRateApp", 0) == 0) {
+		if (statsScript.appRuntimeTotal > rateAppDelay && PlayerPrefs.GetInt("didRateApp", 0) == 0) {
 			DisplayMenu(false);
 			DisplayMenuButton(false);
 			DisplayDesktop(false);	
 			rateAppParent.SetActive(true);
 			
-			onScreenAdDelay = onScreenAdDelay + rateAppFrequency;
-			PlayerPrefs.SetFloat("appRateDelay", onScreenAdDelay);
+			rateAppDelay = rateAppDelay + rateAppFrequency;
+			PlayerPrefs.SetFloat("appRateDelay", rateAppDelay);
 		} else {
 			if (isProVersion == false) {
 				DisplayMenu(false);

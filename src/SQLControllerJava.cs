@@ -114,7 +114,7 @@ public class SQLControllerJava : MonoBehaviour
         yield return tableRowsData;
         tableRowsDataString = tableRowsData.text;
 
-        tableRows = tableRowsDataString.Split(";"[0]);
+        tableRows = tableRowsDataString.Split(';');
         if (tableRows[0] == string.Empty)
         {
             noConnection = true;
@@ -141,7 +141,7 @@ public class SQLControllerJava : MonoBehaviour
 
         yield return tableRowsData;
         tableRowsDataString = tableRowsData.text;
-        tableRows = tableRowsDataString.Split(";"[0]);
+        tableRows = tableRowsDataString.Split(';');
 
         if (tableRows[0] == string.Empty)
         {
@@ -284,12 +284,11 @@ public class SQLControllerJava : MonoBehaviour
                 chordScript.CloseChordProgressionEditor();
 
                 lastDownloadDateTime = DateTime.Now;
-                string lastDownloadDateTimeString = null;
                 BinaryFormatter binaryFormatter = new BinaryFormatter();
                 MemoryStream memoryStream = new MemoryStream();
                 binaryFormatter.Serialize(memoryStream, lastDownloadDateTime);
                 
-                lastDownloadDateTimeString = Convert.ToBase64String(memoryStream.GetBuffer());
+                string lastDownloadDateTimeString = Convert.ToBase64String(memoryStream.GetBuffer());
                 
                 PlayerPrefs.SetString("lastDownloadDateTime", lastDownloadDateTimeString);
                 PlayerPrefs.Save();
@@ -376,7 +375,7 @@ public class SQLControllerJava : MonoBehaviour
 
         for (int thisFile = 0; thisFile < chordProgressionList.Count; thisFile++)
         {
-            thisGameObject = (GameObject) Instantiate(progressionFilePrefab);
+            thisGameObject = Instantiate(progressionFilePrefab);
             thisGameObject.transform.parent = progressionFileContentParent.transform;
             thisGameObject.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
             progressionFilePrefabs[thisFile] = thisGameObject;
@@ -391,8 +390,7 @@ public class SQLControllerJava : MonoBehaviour
             thisBPMText = (Text) thisScript.bpmObject.GetComponentInChildren(typeof(Text));
             thisBPMText.text = string.Empty+chordProgressionList[thisFile].beatsPerMeasure;
 
-            string returnedProgressionText = null;
-            returnedProgressionText = PopulateSQLProgressionString(thisFile);
+            string returnedProgressionText = PopulateSQLProgressionString(thisFile);
             thisProgressionText = (Text) thisScript.progressionObject.GetComponent(typeof(Text));
             thisProgressionText.text = returnedProgressionText;
 
@@ -420,8 +418,7 @@ public class SQLControllerJava : MonoBehaviour
 
     public virtual string PopulateSQLProgressionString(int thisFile)
     {
-        List<string> stringList = null;
-        stringList = new List<string>();
+        List<string> stringList = new List<string>();
 
         string thisString = string.Empty;
 
@@ -429,11 +426,11 @@ public class SQLControllerJava : MonoBehaviour
         {
             if (chordProgressionList[thisFile].chords[thisChordInProgression] != 99)
             {
-                for (int thisNote = 0; thisNote < chordScript.ChordsList.Count; thisNote++)
+                for (int thisLibraryChord = 0; thisLibraryChord < chordScript.ChordsList.Count; thisLibraryChord++)
                 {
-                    if (chordProgressionList[thisFile].chords[thisChordInProgression] == chordScript.ChordsList[thisNote].index)
+                    if (chordProgressionList[thisFile].chords[thisChordInProgression] == chordScript.ChordsList[thisLibraryChord].index)
                     {
-                        stringList.Add(chordScript.ChordsList[thisNote].name);
+                        stringList.Add(chordScript.ChordsList[thisLibraryChord].name);
                     }
                 }
             }
@@ -521,8 +518,7 @@ public class SQLControllerJava : MonoBehaviour
         }
 
         sharedProgressionHasCustomChords = false;
-        string sharedChordsText = null;
-        sharedChordsText = CheckShareChordProgression();
+        string sharedChordsText = CheckShareChordProgression();
 
         if (sharedProgressionHasCustomChords == true)
         {
@@ -569,8 +565,7 @@ public class SQLControllerJava : MonoBehaviour
 
     public virtual string CheckShareChordProgression()
     {
-        List<string> stringList = null;
-        stringList = new List<string>();
+        List<string> stringList = new List<string>();
 
         string thisString = string.Empty;
 
@@ -578,16 +573,16 @@ public class SQLControllerJava : MonoBehaviour
         {
             if (sharedChordProgression.chords[thisChordInProgression] != 99)
             {
-                for (int thisNote = 0; thisNote < chordScript.ChordsList.Count; thisNote++)
+                for (int thisLibraryChord = 0; thisLibraryChord < chordScript.ChordsList.Count; thisLibraryChord++)
                 {
-                    if (sharedChordProgression.chords[thisChordInProgression] == chordScript.ChordsList[thisNote].index)
+                    if (sharedChordProgression.chords[thisChordInProgression] == chordScript.ChordsList[thisLibraryChord].index)
                     {
-                        if (chordScript.ChordsList[thisNote].isCustom == true)
+                        if (chordScript.ChordsList[thisLibraryChord].isCustom == true)
                         {
                             sharedProgressionHasCustomChords = true;
                             return thisString;
                         }
-                        stringList.Add(chordScript.ChordsList[thisNote].name);
+                        stringList.Add(chordScript.ChordsList[thisLibraryChord].name);
                     }
                 }
             }

@@ -42,7 +42,6 @@ public class TipsController : MonoBehaviour {
 	}
 	// Update is called once per frame
 	public virtual void Update () {
-		bool boolPass = true;
 		if (showTips)
 		{
 			int lastState = tipState;
@@ -54,29 +53,29 @@ public class TipsController : MonoBehaviour {
 			else
 			{ tipState = 0;
 			}
-			if (chordScript.chordProgressionEditorParent.activeSelf == boolPass)
+			if (chordScript.chordProgressionEditorParent.activeSelf)
 			{ tipState = 2;
 			}
-			if (chordScript.chordLibraryParent.activeSelf == boolPass)
+			if (chordScript.chordLibraryParent.activeSelf)
 			{ tipState = 3;
 			}
-			if (chordScript.chordEditorParent.activeSelf == boolPass)
+			if (chordScript.chordEditorParent.activeSelf)
 			{ tipState = 4;
 			}
-			if (chordScript.strumEditorParent.activeSelf == boolPass)
+			if (chordScript.strumEditorParent.activeSelf)
 			{ tipState = 5;
 			}
-			if (drumScript.editorParent.activeSelf == boolPass)
+			if (drumScript.editorParent.activeSelf)
 			{ tipState = 6;
 			}
-			if (drumScript.libraryParent.activeSelf == boolPass)
+			if (drumScript.libraryParent.activeSelf)
 			{ tipState = 7;
 			}
-			if (sqlScript.shareProgressionWindow.activeSelf == boolPass)
+			if (sqlScript.shareProgressionWindow.activeSelf)
 			{ tipState = 8;
 			}
 			for ( int i = 0; i < noTipsWindows.Length; ++i ){
-				if (noTipsWindows[i].activeSelf == boolPass)
+				if (noTipsWindows[i].activeSelf)
 				{ tipState = 99;
 				}
 			}
@@ -149,9 +148,8 @@ public class TipsController : MonoBehaviour {
 		CheckForAllTipsViewed();
 	}
 	public virtual void CheckForAllTipsViewed (){
-		int tipViewed = default(int);
-		int viewedStatesCounter = default(int);
-		viewedStatesCounter = 0;
+		int tipViewed;
+		int viewedStatesCounter = 0;
 		// Counts only states 0 to 7; state 8 and 99 never count toward turning tips off.
 		for ( int i = 0; i < 8; ++i ){
 			tipViewed = PlayerPrefs.GetInt("AllTipsViewedForState" + i, 0);

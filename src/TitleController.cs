@@ -29,7 +29,7 @@ public class TitleController : MonoBehaviour {
 	// Update is called once per frame
 	public virtual void Update () {
 		// Loading starts once, when the intro stops.
-		if (autoLoad == 1 && !isLoading && GetComponent<UnityEngine.AudioSource>().isPlaying == false)
+		if (autoLoad == 1 && !isLoading && GetComponent<AudioSource>().isPlaying == false)
 		{ isLoading = true;
 			StartCoroutine(LoadStudio());
 		}
