@@ -54,8 +54,6 @@ public static class StudioData {
 		};
 	}
 
-	public const int NumberOfStockChords = 42;
-
 	//major keys with their scale notes
 	public static List<Key> MasterKeys () {
 		return new List<Key> {

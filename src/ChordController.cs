@@ -604,12 +604,10 @@ public class ChordController : MonoBehaviour {
 		targetObject.GetComponent<ParticleEmitter>().Emit();
 		}
 		
-		bool thisNextBeatOnOne = false;
 		int thisNextBeat = beat;
 		// thisNextBeat is the zero-based index of the following beat, wrapping to 0 after the last
 		// one.
 		if (thisNextBeat > totalBeats - 1) thisNextBeat = 0;
-		if (measureChords[thisNextBeat].name != "Rest") thisNextBeatOnOne = true;
 		
 		//Find Next Chord and set upcoming next chord
 		Chord thisLastNextChord = nextChord;
@@ -1391,7 +1389,6 @@ public class ChordController : MonoBehaviour {
 		beatChordPrefabs = new GameObject[thisTotalBeats + 2];
 		editorChords = new GameObject[thisTotalBeats];
 		int thisBeatIndex = 0;
-		int thisNewBeatIndex = 0;
 		while (thisBeatIndex < editorBeats.Length) {
 			GameObject thisGameObjectPrefab = Instantiate(beatChordPrefab);
 			thisGameObjectPrefab.transform.parent = editorProgressionContentParent.transform;
