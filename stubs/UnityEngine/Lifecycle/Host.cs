@@ -88,20 +88,20 @@ namespace UnityEngine
 
         public static void Frame()
         {
-            // 1. time and input
+            // time and input
             Time.deltaTime = 1f / 60f;
             Time.time += 1f / 60f;
             Time.timeSinceLevelLoad += 1f / 60f;
             AudioSettings.dspTime += 1.0 / 60.0;
             Input.current = inputQueue.Count > 0 ? inputQueue.Dequeue() : Input.State.Empty;
 
-            Engine.RunStarts();                 // 2
+            Engine.RunStarts();                 // pending Starts
             SceneStarting = false;
-            Engine.Tick("Update");              // 3
-            Engine.ResumeCoroutines(false);     // 4
-            Engine.RunStarts();                 // 5
+            Engine.Tick("Update");
+            Engine.ResumeCoroutines(false);     // coroutines waiting on null, seconds or a download
+            Engine.RunStarts();                 // Starts of objects made this frame
 
-            // 6. immediate GUI
+            // immediate GUI
             GUI.BeginFrame();
             Event.current = new Event { type = EventType.Repaint };
             try
@@ -114,9 +114,9 @@ namespace UnityEngine
                 Gui = GUI.EndFrame();
             }
 
-            Engine.ResumeCoroutines(true);      // 7
+            Engine.ResumeCoroutines(true);      // end-of-frame coroutines
 
-            // 8. end of frame
+            // end of frame
             Input.current = Input.State.Empty;
             pendingClick = null;
             if (sceneRequest.HasValue) LoadScene(sceneRequest.Value);
