@@ -221,8 +221,8 @@ public static class Scenes {
 		chords.chordEditorMenuOn = Btn("Chord Editor Menu Button (open)", chordEditor, "Menu");
 		chords.chordEditorMenuParent = Window("Chord Editor Menu", chordEditor, "Add To Library  Reset");
 		string[] stringNames = { "e", "B", "G", "D", "A", "E" };
-		chords.chordEditorStringList = new ChordEditorString[6];
-		for (int i = 0; i < 6; i++) {
+		chords.chordEditorStringList = new ChordEditorString[stringNames.Length];
+		for (int i = 0; i < stringNames.Length; i++) {
 			ChordEditorString editorString = chords.chordEditorStringList[i] = new ChordEditorString();
 			GameObject stringObject = Obj("String " + stringNames[i], chordEditor);
 			editorString.openNoteIndex = StudioData.OpenNoteIndexes[i];
@@ -238,15 +238,15 @@ public static class Scenes {
 		GameObject audioObject = Tagged("Audio Manager", "AudioManager");
 		AudioManager audio = audioObject.AddComponent<AudioManager>();
 		audioObject.AddComponent<AudioSource>();
-		audio.openNotes = new AudioClip[6];
-		for (int i = 0; i < 6; i++) audio.openNotes[i] = new AudioClip("Open " + stringNames[i], 3f);
+		audio.openNotes = new AudioClip[stringNames.Length];
+		for (int i = 0; i < stringNames.Length; i++) audio.openNotes[i] = new AudioClip("Open " + stringNames[i], 3f);
 		audio.fretMods = new float[Frets];
 		for (int fret = 0; fret < Frets; fret++) audio.fretMods[fret] = (float)Math.Pow(2, fret / 12.0);
 		audio.strumSources = new StrumSource[4];
 		for (int i = 0; i < audio.strumSources.Length; i++) {
 			audio.strumSources[i] = new StrumSource();
-			audio.strumSources[i].sources = new AudioSource[6];
-			for (int s = 0; s < 6; s++) audio.strumSources[i].sources[s] = Obj("Strum " + i + " String " + stringNames[s], audioObject).AddComponent<AudioSource>();
+			audio.strumSources[i].sources = new AudioSource[stringNames.Length];
+			for (int s = 0; s < stringNames.Length; s++) audio.strumSources[i].sources[s] = Obj("Strum " + i + " String " + stringNames[s], audioObject).AddComponent<AudioSource>();
 		}
 		audio.upStrumVolumeMod = 0.8f;
 		audio.strumSpeedModifier = 0.0002f;
